@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ShopManager : MonoBehaviour {
+  public GameObject[] mPieces;
+
+  void Awake() {
+  }
+}
