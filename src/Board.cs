@@ -1219,7 +1219,7 @@ namespace GARTAREN.Eleven.Monopoly
         /// <summary>
         /// CALL THIS TO ADD A NEW NOTIFICATION
         /// </summary>
-        public void AddNotification(BoardNotifications.NotificationType type, Player player1, Player player2, Card card, int cost, string text, SwfClipController vfxClip, List<int> extraParams = null)
+        public void AddNotification(BoardNotifications.NotificationType type, Player player1, Player player2 = null, Card card = null, int rentValue = 0, string text = "", SwfClipController vfxClip = null, List<int> vals = null)
         {
             Debugger.Log("AddNotification", Debugger.PhotonCalls);
             NotificationDetails val = new NotificationDetails();
@@ -1228,10 +1228,10 @@ namespace GARTAREN.Eleven.Monopoly
             val.player1 = player1;
             val.player2 = player2;
             val.card = card;
-            val.cost = cost;
+            val.cost = rentValue;
             val.text = text;
             val.clip = vfxClip;
-            val.additionalOpts = extraParams;
+            val.additionalOpts = vals;
 
             mNotificationQueue.Enqueue(val);
             if (mIsPlayingNotification == false && mNotificationQueue.Count == 1)

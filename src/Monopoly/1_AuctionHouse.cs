@@ -1,4 +1,3 @@
-using LanguageLib;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -152,7 +151,7 @@ public class AuctionHouse : MonoBehaviour
         GameObject logGO = Instantiate(mAuctionLog, mAuctionLogParent);
         Transform parent = logGO.transform;
 
-        if(MonopolyConstants.Skin == MonopolyConstants.SkinType.Classic)
+        if(MonopolyConstants.Skin == MonopolyConstants.Skins.Business)
         {
             parent.localScale = mVect1_1;
         }
@@ -217,7 +216,7 @@ public class AuctionHouse : MonoBehaviour
             mCardParent.GetChild(0).transform.SetParent(mGame.mBoard.mBoardUI.mBankCardList);
         }
 
-        if(MonopolyConstants.Skin == MonopolyConstants.SkinType.Classic)
+        if(MonopolyConstants.Skin == MonopolyConstants.Skins.Business)
         {
             tile.mCard.SetParent(mCardParent, mVectAuctionCard);
         }    

@@ -83,7 +83,7 @@ namespace GARTAREN.Eleven.Monopoly {
         }
 
         void InitChanceCards() {
-            TextAsset chanceDatabase   = MonopolyConstants.Skin == MonopolyEditions.Business ? (TextAsset)Resources.Load("Business_Chance") : (TextAsset)Resources.Load("Monopoly_Chance");
+            TextAsset chanceDatabase   = MonopolyConstants.Skin == MonopolyConstants.Skins.Business ? (TextAsset)Resources.Load("Business_Chance") : (TextAsset)Resources.Load("Monopoly_Chance");
             JSONNode root              = JSON.Parse(chanceDatabase.text);
             JSONArray cards            = root["ChanceCards"].AsArray;
             int size                   = cards.Count;
@@ -101,7 +101,7 @@ namespace GARTAREN.Eleven.Monopoly {
         }
 
         void InitCommunityChestCards() {
-            TextAsset communityChestDatabase = MonopolyConstants.Skin == MonopolyEditions.Business ? (TextAsset)Resources.Load("Business_CommunityChest") : (TextAsset)Resources.Load("Monopoly_CommunityChest");
+            TextAsset communityChestDatabase = MonopolyConstants.Skin == MonopolyConstants.Skins.Business ? (TextAsset)Resources.Load("Business_CommunityChest") : (TextAsset)Resources.Load("Monopoly_CommunityChest");
             JSONNode   root                  = JSON.Parse(communityChestDatabase.text);
             JSONArray  cards                 = root["CommunityChestCards"].AsArray;
             int        size                  = cards.Count;
@@ -229,7 +229,7 @@ namespace GARTAREN.Eleven.Monopoly {
 
             if (mCards[ID] == null) return;
             if ((ID != 4) && (ID != 38)) mCards[ID].tileName.text = property.mName;
-            if (MonopolyConstants.Skin == MonopolyEditions.Business) mCards[ID].SetParent(mGame.mBoard.mBoardUI.mPreviewParent, mVectTwo);
+            if (MonopolyConstants.Skin == MonopolyConstants.Skins.Business) mCards[ID].SetParent(mGame.mBoard.mBoardUI.mPreviewParent, mVectTwo);
             else mCards[ID].SetParent(mGame.mBoard.mBoardUI.mPreviewParent, mVectTwoAndHalf);
 
             try

@@ -379,7 +379,7 @@ public class PhotonManager : Photon.MonoBehaviour
         Debug.Log("OnMasterClientSwitched: " + newMasterClient.NickName);
         for (int i = 0; i < mFakePlayerIDs.Count; i++)
         {
-            mGame.mPlayers[mFakePlayerIDs[i]].mController = IsMasterClient() ? Player.Controller.LOCAL : Player.Controller.REMOTE;
+            mGame.mPlayers[mFakePlayerIDs[i]].mController = IsMasterClient() ? Player.Controller.AI : Player.Controller.Player;
         }
     }
 
@@ -859,7 +859,7 @@ public class PhotonManager : Photon.MonoBehaviour
     }
 
     // OnDeclareBankruptcy(int ID, bool causeOfDC)
-    public void OnDeclareBankruptcy_RPC(int ID, bool causeOfDC)
+    public void OnDeclareBankruptcy_RPC(int ID, bool causeOfDC = false)
     {
         mPhotonView.RPC("OnDeclareBankruptcy", PhotonTargets.All, ID, causeOfDC);
     }

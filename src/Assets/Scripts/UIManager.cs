@@ -1,11 +1,9 @@
 using FTRuntime;
-using GreenHill;
 using System;
 using System.Collections;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Advertisements;
-using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UI = GARTAREN.Eleven.Monopoly.UI;
@@ -148,8 +146,8 @@ namespace GARTAREN.Eleven.Monopoly
         }
         public bool IsLatestVersion()
         {
-            string localVer = MonopolyConstants.Skin == MonopolyConstants.ESkin.Monopoly ? "1.3" : "1.0";
-            string remoteVer = MonopolyConstants.Skin == MonopolyConstants.ESkin.Monopoly ? RemoteSettings.GetString("GameVersion", "None") : RemoteSettings.GetString("GameVersion_ReSkin1", "None");
+            string localVer = MonopolyConstants.Skin == MonopolyConstants.Skins.Business ? "1.3" : "1.0";
+            string remoteVer = MonopolyConstants.Skin == MonopolyConstants.Skins.Business ? RemoteSettings.GetString("GameVersion", "None") : RemoteSettings.GetString("GameVersion_ReSkin1", "None");
             Debug.Log("Local: " + localVer + "; Remote: " + remoteVer);
             if (localVer == remoteVer)
             {
@@ -1142,7 +1140,7 @@ namespace GARTAREN.Eleven.Monopoly
         }
         public void ShareCode()
         {
-            if (MonopolyConstants.Skin == MonopolyConstants.ESkin.Monopoly)
+            if (MonopolyConstants.Skin == MonopolyConstants.Skins.Business)
             {
                 AndroidNativeFunctions.ShareText("I want to play Business with you!\n\nPlease install\n\nAndroid App: https://play.google.com/store/apps/details?id=business.monopoly.city&hl=en \n\n After installing the game, tap on \"Play With Friends\" and select \"Join Room\" and enter this Room Code " + mGame.mRoomCode + ".\n\n Thanks!",
                                                   "Invitation to play Business",

@@ -221,7 +221,7 @@ namespace GARTAREN.Eleven.Monopoly
             {
                 List<Card> featuredCards = cards.FindAll(delegate (Card t)
                 {
-                    return t.mTile.mGroup == (GroupColors)i && t.IsCardInPlay() && !t.IsCardInTrade();
+                    return t.mTile.mGroup == (Game.Group)i && t.IsCardInPlay() && !t.IsCardInTrade();
                 });
 
                 // IF THE ENTIRE GROUP IS OWNED

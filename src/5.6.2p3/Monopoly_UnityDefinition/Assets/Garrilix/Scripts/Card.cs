@@ -1,5 +1,5 @@
 using GARTAREN.Eleven.Monopoly;
-using GARTAREN.Eleven.Monopoly.Game;
+using static GARTAREN.Eleven.Monopoly.Game;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -71,7 +71,7 @@ public class Card : MonoBehaviour {
 			titleDeeds[index].text = MonopolyConstants.Currency + tileRents[index];
 		}
 
-		if (MonopolyConstants.Skin == Skins.CLASSIC) {
+		if (MonopolyConstants.Skin == MonopolyConstants.Skins.Business) {
 			tileMortgage[0].text = "Mortgage Value - " + MonopolyConstants.Currency + buyout / 2;
 		} else {
 			tileMortgage[0].text = "Mortgage - " + MonopolyConstants.Currency + buyout / 2;
@@ -80,7 +80,7 @@ public class Card : MonoBehaviour {
 	}
 
 	public void LoadElectricProperties (int tileMortgages) {
-		if (MonopolyConstants.Skin == Skins.CLASSIC) {
+		if (MonopolyConstants.Skin == MonopolyConstants.Skins.Business) {
 			tileMortgage[0].text = "Mortgage Value - " + MonopolyConstants.Currency + tileMortgages;
 		} else {
 			tileMortgage[0].text = "Mortgage - " + MonopolyConstants.Currency + tileMortgages;
@@ -91,7 +91,7 @@ public class Card : MonoBehaviour {
 	}
 
 	public void LoadWaterworksProperties (int tileMortgages) {
-		if (MonopolyConstants.Skin == Skins.CLASSIC) {
+		if (MonopolyConstants.Skin == MonopolyConstants.Skins.Business) {
 			tileMortgage[0].text = "Mortgage Value - " + MonopolyConstants.Currency + tileMortgages;
 		} else {
 			tileMortgage[0].text = "Mortgage - " + MonopolyConstants.Currency + tileMortgages;

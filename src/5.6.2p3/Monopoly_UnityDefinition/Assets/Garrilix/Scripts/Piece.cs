@@ -1,5 +1,5 @@
 using GARTAREN.Eleven.Monopoly;
-using GARTAREN.Eleven.Monopoly.Game;
+using static GARTAREN.Eleven.Monopoly.Game;
 using UnityEngine;
 using UnityEngine.UI;
 

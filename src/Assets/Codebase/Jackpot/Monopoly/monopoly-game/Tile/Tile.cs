@@ -93,7 +93,7 @@ namespace GARTAREN.Eleven.Monopoly {
 
         public void DimTileText()
         {
-            if(MonopolyConstants.Skin == Skins.Standard)
+            if(MonopolyConstants.Skin == MonopolyConstants.Skins.Business)
             {
                 mTileCityName.alpha = mDimTileTextValue;
                 mTileName.alpha = mDimTileTextValue;
@@ -235,7 +235,7 @@ namespace GARTAREN.Eleven.Monopoly {
         {
             mTileOverlay.SetActive(isEligible);
 
-            if (mGame.GetIngameMode() == Game.IngameMode.Neutral)
+            if (mGame.GetIngameMode() == Game.IngameMode.None)
             {
                 if (mConstructionObject != null)
                 {

@@ -1,0 +1,7 @@
+public static class MonopolyConstants
+{
+    public enum Skins { Business, Monopoly }
+
+    public static Skins Skin = Skins.Business;
+    public const string Currency = "$";
+}

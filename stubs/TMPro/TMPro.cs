@@ -1,0 +1,21 @@
+// Stand-in for TextMeshPro (TMPro): the text labels and input fields, as state.
+namespace TMPro
+{
+    public class TMP_Text : UnityEngine.UI.Graphic
+    {
+        public string text = string.Empty;
+
+        public float alpha
+        {
+            get { return color.a; }
+            set { color = new UnityEngine.Color(color.r, color.g, color.b, value); }
+        }
+    }
+
+    public class TextMeshProUGUI : TMP_Text { }
+
+    public class TMP_InputField : UnityEngine.UI.Selectable
+    {
+        public string text = string.Empty;
+    }
+}

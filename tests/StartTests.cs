@@ -1,0 +1,21 @@
+using TMPro;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+    public class StartTests : GameTest
+    {
+        [Theory]
+        [InlineData("Business", "Version 1.3")]
+        [InlineData("Monopoly", "Version 1.0")]
+        public void TheScreenFittingAndVersionPartsRunAtStart(string edition, string version)
+        {
+            StartWithProfile("Alice", edition);
+            Assert.Equal(version, Find<TextMeshProUGUI>("mVersionLabel").text);
+            Assert.Equal(900f, Find<CanvasScaler>("Canvas").referenceResolution.y);
+            Assert.False(Find<PlatformManager>("PlatformManager").mBackButtons[0].activeSelf);
+            NoErrors();
+        }
+    }
+}
