@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using GARTAREN.Eleven.Monopoly;
 using UnityEngine;
+using TileTypes = GARTAREN.Eleven.Monopoly.Game.TileTypes;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -58,5 +59,53 @@ namespace Tests
         }
 
         protected void NoErrors() { Assert.Empty(Errors); }
+
+        /// <summary>From the title: the mode's players screen, the slider at that count, Play; waits out the opening animation.</summary>
+        protected void StartGame(string mode, int players, string edition = "Business")
+        {
+            StartWithProfile("Alice", edition);
+            Run("tap UIManager UIManager." + mode,
+                "set playerSlider Slider.value " + players,
+                "tap mVersusPlayerScreen SelectPlayerController.UpdateSlider",
+                "tap mVersusPlayerScreen SelectPlayerController.OnPlay");
+            Wait(7f);
+        }
+
+        protected void StartLocalGame(int players, string edition = "Business") { StartGame("StartLocalMultiplayer", players, edition); }
+
+        /// <summary>The active player rolls these dice (as GameManager.OnRollDice does, with the dice chosen) and the piece moves.</summary>
+        protected void Roll(int die1, int die2)
+        {
+            Game.mIsLocalPlayerMove = true;
+            Game.OnRollDisplay(die1, die2);
+            Wait(1f + 0.3f * (die1 + die2));
+        }
+
+        protected static Player Active { get { return Game.mPlayers[Game.GetActiveID()]; } }
+        protected static Player P(int index) { return Game.mPlayers[index]; }
+        protected static Tile TileAt(int index) { return Game.mBoard.mTiles[index]; }
+
+        /// <summary>The player buys these tiles from the bank at their price, as a buy does.</summary>
+        protected static void Own(int player, params int[] tiles)
+        {
+            foreach (int tile in tiles)
+            {
+                Game.SetCurrentTileID(tile);
+                switch (TileAt(tile).mTileType)
+                {
+                    case TileTypes.City: Game.OnBuySite(player); break;
+                    case TileTypes.Station: Game.OnBuyStation(player); break;
+                    default: Game.OnBuyUtility(player); break;
+                }
+            }
+        }
+
+        /// <summary>Moves the active player's piece to a tile without passing GO, as a jump on the board.</summary>
+        protected static void PlacePiece(int tile)
+        {
+            Piece piece = Active.mPiece;
+            piece.SetTileID(tile);
+            piece.pieceTrans.SetParent(TileAt(tile).mTileContents);
+        }
     }
 }
