@@ -65,7 +65,7 @@ namespace Host
             ui.mTitleProfilePhoto = Add<Image>("mTitleProfilePhoto", title);
             ui.mTitleProfileName = Text("mTitleProfileName", title);
             ui.mEditProfileButton = Button("mEditProfileButton", title, "EDIT");
-            Add<TestScript>(Text("TapToPlay", title, "PLAY").gameObject);
+            Add<TestScript>(Text("Logo", c, business ? "BUSINESS" : "MONOPOLY").gameObject);
             var version = Add<VersionHandler>("VersionHandler", title);
             version.mVersionLabel = Text("mVersionLabel", version.transform);
             version.AndroidString = business ? "1.3" : "1.0";
@@ -430,6 +430,7 @@ namespace Host
         static GameObject CardPrefab(string name, Transform parent, int rents, int notes)
         {
             var card = Add<Card>(name, parent);
+            card.tileObject = card.gameObject;
             card.titleDeeds = new TextMeshProUGUI[rents];
             for (int i = 0; i < rents; i++) card.titleDeeds[i] = Text("Rent" + i, card.transform);
             card.tileMortgage = new TextMeshProUGUI[notes];

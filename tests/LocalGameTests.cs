@@ -89,7 +89,11 @@ namespace Tests
             Run("tap GameManager GameManager.EndTurn");
             Roll(1, 2);
             Board board = Game.mBoard;
-            Assert.True(board.mBoardNotifications.mPaidRent.mObject.activeSelf || board.mNotificationQueue.Count > 0);
+            NotificationController paidRent = board.mBoardNotifications.mPaidRent;
+            Assert.True(paidRent.mObject.activeSelf);
+            Assert.Equal("$4", paidRent.mAmount.text);
+            Assert.Equal("Player2", paidRent.mPlayerName.text);
+            Assert.Equal("Player1", paidRent.mOtherPlayerName.text);
 
             Run("tap Board Board.DisplayLogBoard");
             Assert.True(board.mBoardUI.mLogWindow.activeSelf);
