@@ -45,8 +45,8 @@ namespace GARTAREN.Eleven.Monopoly
         {
             mOtherPlayerName.text = otherName;
             mOtherPlayerTab.color = otherColor;
-            mCardText.text = tradeValues[0] + " card(s) + " + MonopolyConstants.Currency + tradeValues[2] + " for "
-                + tradeValues[1] + " card(s) + " + MonopolyConstants.Currency + tradeValues[3];
+            mCardText.text = tradeValues[1] + " card(s) + " + MonopolyConstants.Currency + tradeValues[2] + " for "
+                + tradeValues[0] + " card(s) + " + MonopolyConstants.Currency + tradeValues[3];
             ShowPlayer(board, name, color, 0, onComplete);
         }
 
