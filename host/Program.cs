@@ -22,7 +22,7 @@ namespace Host
         public static int Main(string[] args)
         {
             string edition = args.Length > 0 ? args[0] : "Business";
-            string prefs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Monopoly", edition + "-PlayerPrefs.json");
+            string prefs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Monopoly", edition + "-PlayerPrefs.json");
             Application.quitting += () => quit = true;
             Begin(edition, prefs);
             Frames.Step();
