@@ -71,12 +71,7 @@ namespace PlayFab
                 .OrderByDescending(a => a.statistics[request.StatisticName]).ToList();
             int max = request.MaxResultsCount ?? 10;
             int start = Math.Max(0, Math.Min(ranked.IndexOf(current) - max / 2, ranked.Count - max));
-            var board = ranked.Skip(start).Take(max).Select((a, i) => new PlayerLeaderboardEntry
-            {
-                PlayFabId = a.id,
-                Position = start + i,
-                StatValue = a.statistics[request.StatisticName]
-            }).ToList();
+            var board = ranked.Skip(start).Take(max).Select(a => new PlayerLeaderboardEntry { PlayFabId = a.id }).ToList();
             resultCallback(new GetLeaderboardAroundPlayerResult { Leaderboard = board });
         }
 
@@ -92,7 +87,7 @@ namespace PlayFab
             var data = new Dictionary<string, UserDataRecord>();
             foreach (KeyValuePair<string, string> item in account.data)
                 if (request.Keys == null || request.Keys.Contains(item.Key)) data[item.Key] = new UserDataRecord { Value = item.Value };
-            resultCallback(new GetUserDataResult { PlayFabId = account.id, Data = data });
+            resultCallback(new GetUserDataResult { Data = data });
         }
 
         static bool LoggedIn(Action<PlayFabError> errorCallback)
@@ -150,12 +145,7 @@ namespace PlayFab.ClientModels
         public PlayerProfileViewConstraints ProfileConstraints;
     }
 
-    public class PlayerLeaderboardEntry
-    {
-        public string PlayFabId;
-        public int Position;
-        public int StatValue;
-    }
+    public class PlayerLeaderboardEntry { public string PlayFabId; }
 
     public class GetLeaderboardAroundPlayerResult { public List<PlayerLeaderboardEntry> Leaderboard; }
 
@@ -167,9 +157,5 @@ namespace PlayFab.ClientModels
 
     public class UserDataRecord { public string Value; }
 
-    public class GetUserDataResult
-    {
-        public string PlayFabId;
-        public Dictionary<string, UserDataRecord> Data;
-    }
+    public class GetUserDataResult { public Dictionary<string, UserDataRecord> Data; }
 }

@@ -172,10 +172,7 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(string methodName) { Frames.StopCoroutines(this, methodName); }
-        public void StopAllCoroutines() { Frames.StopCoroutines(this, null); }
         public void Invoke(string methodName, float time) { Frames.Invoke(this, methodName, time); }
-        public void CancelInvoke() { Frames.CancelInvoke(this); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class Transform : Component, IEnumerable

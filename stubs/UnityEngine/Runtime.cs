@@ -100,7 +100,7 @@ namespace UnityEngine
         public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public static class Input
     {
@@ -150,8 +150,7 @@ namespace UnityEngine
     /// <summary>There is no network here: every request ends at once with an error.</summary>
     public class WWW : CustomYieldInstruction
     {
-        public WWW(string url) { this.url = url; }
-        public string url { get; }
+        public WWW(string url) { }
         public string error { get { return "Cannot resolve destination host"; } }
         public Texture2D texture { get { return null; } }
         public override bool keepWaiting { get { return false; } }
@@ -166,11 +165,9 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, name = texture == null ? "Sprite" : texture.name };
+            return new Sprite { name = texture == null ? "Sprite" : texture.name };
         }
     }
 
