@@ -67,6 +67,7 @@ namespace Tests
             Assert.Equal(Rules.Owner.Banker, TileAt(3).mTileOwner);
             Assert.False(Game.mBoard.mBoardUI.mAuctionHouseWindow.activeSelf);
             Assert.Equal(Rules.IngameMode.None, Game.GetIngameMode());
+            Assert.Equal(0, Game.GetLocalID());
             Assert.True(Game.mCardManager.mOptions.mTurnComplete.activeSelf);
             Run("tap GameManager GameManager.EndTurn");
             Assert.Equal(1, Game.GetActiveID());

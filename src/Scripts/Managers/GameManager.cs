@@ -3078,6 +3078,7 @@ namespace GARTAREN.Eleven.Monopoly
             mTimeController.OnAuctionComplete();
             SetIngameMode(Game.IngameMode.None);
             mBoard.OnCloseAuctionHouse();
+            if (IsLocalMultiplayer()) HandleLocalPlayer();
             OnTurnComplete();
         }
 
