@@ -87,11 +87,9 @@ namespace Tests
             Assert.False(UI.mGameScreen.activeSelf);
             Assert.Empty(Game.mBoard.mTiles);
             Assert.Equal("Alice", UI.mTitleProfileName.text);
-            Assert.Single(Array.FindAll(Frames_Roots(), go => go.name == "AudioManager"));
+            Assert.Single(Frames.Roots, go => go.name == "AudioManager");
             NoErrors();
         }
-
-        static GameObject[] Frames_Roots() { return new System.Collections.Generic.List<GameObject>(Frames.Roots).ToArray(); }
 
         [Fact]
         public void ANewerVersionOpensTheUpdateScreenAndUpdateGamePrintsTheStoreAddress()
