@@ -68,6 +68,12 @@ namespace Tests
             Wait(3f);
             Assert.Equal(Rules.Owner.Player2, TileAt(6).mTileOwner);
             Assert.Equal(39, P(1).mMoney);
+
+            Own(0, 12);
+            PlacePiece(9);
+            Roll(1, 2);
+            Assert.Equal(27, P(1).mMoney);
+            Assert.Equal(P(1).mName + " paid Alice $12 in rent.", Game.mLogParent.GetChild(0).GetComponent<EventLog>().logEventLabel.text);
         }
 
         void OfferForTheComputersCard(int card, int money)

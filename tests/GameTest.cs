@@ -15,6 +15,7 @@ namespace Tests
     {
         protected readonly string Prefs = Path.Combine(Path.GetTempPath(), "monopoly-test-" + Guid.NewGuid().ToString("N") + ".json");
         protected readonly List<string> Errors = new List<string>();
+        protected readonly List<string> Logs = new List<string>();
 
         protected GameTest() { Application.logMessageReceived += OnLog; }
 
@@ -26,6 +27,7 @@ namespace Tests
 
         void OnLog(string text, string stack, LogType type)
         {
+            Logs.Add(text);
             if (type == LogType.Error || type == LogType.Exception) Errors.Add(text);
         }
 

@@ -88,6 +88,8 @@ namespace Tests
             Assert.Empty(Game.mBoard.mTiles);
             Assert.Equal("Alice", UI.mTitleProfileName.text);
             Assert.Single(Frames.Roots, go => go.name == "AudioManager");
+            Run("tap AudioManager AudioManager.OnToggleMusic");
+            Assert.Equal("MusicOff", Find<SettingsHandler>("mSettingsScreen").mTitleScreen_BGStatus.sprite.name);
             NoErrors();
         }
 

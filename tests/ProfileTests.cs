@@ -23,6 +23,7 @@ namespace Tests
             Assert.Equal("Alice", Find<TextMeshProUGUI>("mTitleProfileName").text);
             Assert.Equal("Guest3", Find<Image>("mTitleProfilePhoto").sprite.name);
             Assert.NotNull(Find<PlayFabManager>("PlayFabManager").mFakePlayersData);
+            Assert.Contains(Logs, line => line.StartsWith("PlayFab Login: Name - Alice; Mode - Guest"));
             NoErrors();
         }
 
@@ -50,6 +51,7 @@ namespace Tests
                 "tap mProfileScreen ProfileHandler.OnSelectProfilePicture 2",
                 "tap mProfileScreen ProfileHandler.OnDoneComplete");
             Assert.Equal("Bob", Find<TextMeshProUGUI>("mTitleProfileName").text);
+            Assert.StartsWith("PlayFab Login: Name - Bob; Mode - Guest", Logs.FindLast(line => line.StartsWith("PlayFab Login")));
 
             Start();
             Assert.Equal("Bob", Find<TextMeshProUGUI>("mTitleProfileName").text);

@@ -42,6 +42,7 @@ public class AudioManager : MonoBehaviour
         }
 		else if ( instance != this )
 		{
+			instance.mSettings = mSettings;
 			Destroy( gameObject );
 		}
 	}

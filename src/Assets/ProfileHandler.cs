@@ -228,7 +228,7 @@ public class ProfileHandler : MonoBehaviour
 			}
 
 			mUIManager.OnProfileSetupComplete( "Guest", mID, name, mPhotoSprite );
-			mPlayFab.Login( mName, "Guest", mID );
+			mPlayFab.Login( name, "Guest", mID );
         }
     }
 }

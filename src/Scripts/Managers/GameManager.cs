@@ -1203,7 +1203,7 @@ namespace GARTAREN.Eleven.Monopoly
             DeductMoney(GetActiveID(), rentValue);
             CreditMoney(indexBasedOwnerID, rentValue);
 
-            LogEvent(Game.LogType.PayRent, (Game.Owner)mActiveID, mBoard.mTiles[id].mTileOwner.ToString(), rentValue);
+            LogEvent(Game.LogType.PayRent, (Game.Owner)mActiveID, mPlayers[indexBasedOwnerID].mName, rentValue);
         }
 
         private void PayStationRent(int rentValue, int id)
@@ -1217,7 +1217,7 @@ namespace GARTAREN.Eleven.Monopoly
             DeductMoney(GetActiveID(), rentValue);
             CreditMoney(indexBasedOwnerID, rentValue);
 
-            LogEvent(Game.LogType.PayRent, (Game.Owner)mActiveID, mBoard.mTiles[id].mTileOwner.ToString(), rentValue);
+            LogEvent(Game.LogType.PayRent, (Game.Owner)mActiveID, mPlayers[indexBasedOwnerID].mName, rentValue);
         }
 
         private int GetTypeCount(int index, Game.TileTypes type)
