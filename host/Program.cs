@@ -134,6 +134,7 @@ namespace Host
                 if (property == null) throw new ArgumentException("no member " + target);
                 property.SetValue(component, Convert(value, property.PropertyType));
             }
+            if (component is TMP_InputField input && parts[1] == "text") input.onEndEdit.Invoke(input.text);
         }
 
         static object Convert(string text, Type type)

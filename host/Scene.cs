@@ -142,6 +142,7 @@ namespace Host
             Fill(won, won.transform);
             var lost = Add<LostGameController>(ui.mLostGameScreen);
             Fill(lost, lost.transform);
+            lost.mDescription.text = "You were disconnected from the game, or removed for missing your turns.";
             SetPlaceColors(won);
             SetPlaceColors(lost);
             ui.mWinEndGameParent = Add<GridLayoutGroup>("mWinEndGameParent", won.transform).transform;
@@ -282,6 +283,8 @@ namespace Host
             var options = Obj("Options", gameScreen).transform;
             foreach (FieldInfo f in typeof(Options).GetFields())
                 f.SetValue(cards.mOptions, Button(f.Name, options, f.Name).gameObject);
+            foreach (GameObject jailButton in new[] { cards.mOptions.mPay100FineButton, cards.mOptions.mUseCardButton, cards.mOptions.mRollForDouble })
+                jailButton.transform.SetParent(boardUI.mInJailWindow.transform);
             cards.mClosePreviewButton = Button("mClosePreviewButton", gameScreen, "CLOSE").gameObject;
             cards.mCardPrefabs = new CardPrefabs
             {
@@ -334,6 +337,8 @@ namespace Host
                 trade.mDeciderCardContent = Obj("mDeciderCardContent", trade.mDeciderCardContentObject.transform).transform;
                 trade.mHiddenTransform = boardUI.mHiddenParent;
                 Fill(trade, trade.transform);
+                trade.mSendInputField.onEndEdit.AddListener(text => trade.OnEditSendField());
+                trade.mAskInputField.onEndEdit.AddListener(text => trade.OnEditAskField());
             }
             ui.mTrade = tradeOffer;
 
@@ -348,6 +353,7 @@ namespace Host
             auction.mOldLogColor = Color.grey;
             auction.mOldLogTextColor = Color.white;
             Fill(auction, auction.transform);
+            auction.mBidInput.onEndEdit.AddListener(text => auction.OnEditAuctionField());
 
             var bankruptcy = Add<BankruptcyController>(boardUI.mBankruptcyOrRepayWindow);
             Fill(bankruptcy, bankruptcy.transform);

@@ -81,7 +81,6 @@ namespace Tests
             Run("tap GameManager GameManager.OnOfferTrade",
                 "tap " + card + " Card.OnSelectForTrade",
                 "set mSendInputField TMP_InputField.text " + money,
-                "tap mTradeOfferWindow TradeController.OnEditSendField",
                 "tap mTradeOfferWindow TradeController.OnOffer");
             Wait(3f);
         }

@@ -9,9 +9,7 @@ namespace Tests
     {
         void Bid(int amount)
         {
-            Run("set mBidInput TMP_InputField.text " + amount,
-                "tap mAuctionHouseWindow AuctionHouse.OnEditAuctionField",
-                "tap GameManager GameManager.Bid");
+            Run("set mBidInput TMP_InputField.text " + amount, "tap GameManager GameManager.Bid");
         }
 
         [Fact]

@@ -32,6 +32,12 @@ namespace Tests
             NoErrors();
         }
 
+        static bool JailButtonsOffered()
+        {
+            Options options = Game.mCardManager.mOptions;
+            return options.mPay100FineButton.activeInHierarchy || options.mUseCardButton.activeInHierarchy || options.mRollForDouble.activeInHierarchy;
+        }
+
         void GoToJailAndWaitForTheNextTurn()
         {
             PlacePiece(27);
@@ -57,6 +63,7 @@ namespace Tests
             Assert.False(P(0).mIsInJail);
             Assert.Equal(900, P(0).mMoney);
             Assert.False(Game.mBoard.mBoardUI.mInJailWindow.activeSelf);
+            Assert.False(JailButtonsOffered());
             Roll(1, 2);
             Assert.Equal(13, P(0).mPiece.GetTileID());
             NoErrors();
@@ -76,6 +83,7 @@ namespace Tests
             Assert.False(P(0).mIsInJail);
             Assert.False(P(0).mHasGetOutOfJailChanceCard);
             Assert.Equal(1000, P(0).mMoney);
+            Assert.False(JailButtonsOffered());
             Game.mCardManager.RefillChanceCards();
             Assert.Contains(Game.mCardManager.mGetOutOfJailChanceCard, Game.mCardManager.mChanceCards);
         }
@@ -89,6 +97,7 @@ namespace Tests
             Roll(2, 2);
             Assert.False(P(0).mIsInJail);
             Assert.Equal(14, P(0).mPiece.GetTileID());
+            Assert.False(JailButtonsOffered());
             Run("tap GameManager GameManager.BuySite", "tap GameManager GameManager.EndTurn");
             Assert.Equal(1, Game.GetActiveID());
         }
@@ -100,17 +109,25 @@ namespace Tests
             GoToJailAndWaitForTheNextTurn();
             for (int turn = 1; turn <= 2; turn++)
             {
+                // The first roll through the jail window's own roll button, the second through the board's.
+                if (turn == 1) Run("tap Board Board.CloseInJailBoard");
                 Roll(1, 2);
                 Assert.True(P(0).mIsInJail);
                 Assert.Equal(10, P(0).mPiece.GetTileID());
                 Assert.Equal(turn, P(0).mWasInJailTurns);
                 Assert.True(Game.mCardManager.mOptions.mTurnComplete.activeSelf);
-                Run("tap GameManager GameManager.EndTurn", "tap GameManager GameManager.EndTurn");
+                Assert.Equal(turn == 2, JailButtonsOffered());
+                Run("tap GameManager GameManager.EndTurn");
+                Assert.False(JailButtonsOffered());
+                Run("tap GameManager GameManager.EndTurn");
+                Assert.True(JailButtonsOffered());
             }
+            Run("tap Board Board.CloseInJailBoard");
             Roll(1, 2);
             Assert.False(P(0).mIsInJail);
             Assert.Equal(13, P(0).mPiece.GetTileID());
             Assert.Equal(900, P(0).mMoney);
+            Assert.False(JailButtonsOffered());
         }
     }
 }

@@ -84,7 +84,7 @@ namespace Tests
             Assert.True(P(0).mIsBankrupt);
             Assert.Equal("Kicked", UI.mPlayerObject[0].mGameOverReasonText.text);
             Assert.True(UI.mLostGameScreen.activeSelf);
-            Assert.True(UI.mLostGameScreen.GetComponent<LostGameController>().mDescription.gameObject.activeSelf);
+            Assert.Contains("You were disconnected from the game", Host.Program.Screen("mLostGameScreen"));
         }
 
         [Fact]

@@ -23,8 +23,7 @@ namespace Tests
             Offer("tap mTradeOfferWindow TradeController.LoadNextTrade",
                 "tap 1 Card.OnSelectForTrade",
                 "tap 3 Card.OnSelectForTrade",
-                "set mSendInputField TMP_InputField.text 50",
-                "tap mTradeOfferWindow TradeController.OnEditSendField");
+                "set mSendInputField TMP_InputField.text 50");
             Assert.True(Game.mBoard.mBoardUI.mTradeDecisionWindow.activeSelf);
             Assert.Equal(940 - 0, P(0).mMoney);
 
@@ -45,8 +44,7 @@ namespace Tests
             StartLocalGame(2);
             Own(0, 1);
             Offer("tap 1 Card.OnSelectForTrade",
-                "set mAskInputField TMP_InputField.text 100",
-                "tap mTradeOfferWindow TradeController.OnEditAskField");
+                "set mAskInputField TMP_InputField.text 100");
             Run("tap mTradeDecisionWindow TradeController.OnDeclineTradeOffer");
             Assert.Equal(Rules.Owner.Player1, TileAt(1).mTileOwner);
             Assert.Equal(940, P(0).mMoney);
@@ -69,8 +67,8 @@ namespace Tests
             Offer("tap 3 Card.OnSelectForTrade");
             Assert.True(Game.mBoard.mBoardUI.mInvalidTradeWindow.activeSelf);
             Run("tap Board Board.CloseInvalidTradeBoard");
-            Offer("set mSendInputField TMP_InputField.text 10", "tap mTradeOfferWindow TradeController.OnEditSendField",
-                "set mAskInputField TMP_InputField.text 20", "tap mTradeOfferWindow TradeController.OnEditAskField");
+            Offer("set mSendInputField TMP_InputField.text 10",
+                "set mAskInputField TMP_InputField.text 20");
             Assert.True(Game.mBoard.mBoardUI.mInvalidTradeWindow.activeSelf);
             Assert.False(Game.mBoard.mBoardUI.mTradeDecisionWindow.activeSelf);
         }
@@ -93,7 +91,7 @@ namespace Tests
             Assert.False(Game.mBoard.mBoardUI.mTradedMortgagedAssetsWindow.activeSelf);
 
             Offer("tap 39 Card.OnSelectForTrade",
-                "set mSendInputField TMP_InputField.text 10", "tap mTradeOfferWindow TradeController.OnEditSendField");
+                "set mSendInputField TMP_InputField.text 10");
             Run("tap mTradeDecisionWindow TradeController.OnAcceptTradeOffer");
             int money = P(0).mMoney;
             Run("tap GameManager GameManager.RedeemAllMortgagedSites");

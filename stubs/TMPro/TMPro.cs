@@ -1,4 +1,4 @@
-// Stand-in for TextMeshPro (TMPro): the text labels and input fields, as state.
+// Stand-in for TextMeshPro (TMPro): the text labels and input fields, as state, with the input's end-edit event.
 namespace TMPro
 {
     public class TMP_Text : UnityEngine.UI.Graphic
@@ -17,5 +17,8 @@ namespace TMPro
     public class TMP_InputField : UnityEngine.UI.Selectable
     {
         public string text = string.Empty;
+        public SubmitEvent onEndEdit = new SubmitEvent();
+
+        public class SubmitEvent : UnityEngine.Events.UnityEvent<string> { }
     }
 }

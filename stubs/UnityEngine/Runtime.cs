@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine's runtime services: Debug (to standard error), Time (the fixed frame step),
 // PlayerPrefs (kept in a file), Resources (the JSON files copied beside the game), Screen and Camera
 // (a phone's), Application, Input, RemoteSettings, WWW (no network here), yield instructions, and the
-// asset and media types the game holds (Sprite, Texture2D, Material, AudioSource, Animator, Canvas).
+// asset and media types the game holds (Sprite, Texture2D, Material, AudioSource, Animator, Canvas),
+// and UnityEvent for the UI's events.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -194,5 +195,19 @@ namespace UnityEngine
     public class Canvas : Behaviour
     {
         public static void ForceUpdateCanvases() { }
+    }
+}
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    /// <summary>A UI event: the listeners the scene gave it, run in order.</summary>
+    public class UnityEvent<T0>
+    {
+        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
+
+        public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
+        public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in listeners) call(arg0); }
     }
 }
