@@ -25,6 +25,10 @@ namespace Host
             string prefs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "Monopoly", edition + "-PlayerPrefs.json");
             Application.quitting += () => quit = true;
             Begin(edition, prefs);
+            foreach (System.Collections.DictionaryEntry variable in Environment.GetEnvironmentVariables())
+                if (((string)variable.Key).StartsWith("RemoteSettings_")) RemoteSettings.SetString(((string)variable.Key).Substring("RemoteSettings_".Length), (string)variable.Value);
+            string reachability = Environment.GetEnvironmentVariable("InternetReachability");
+            if (reachability != null) Application.internetReachability = (NetworkReachability)Enum.Parse(typeof(NetworkReachability), reachability, true);
             Frames.Step();
             string line;
             while (!quit && (line = Console.ReadLine()) != null)

@@ -118,7 +118,7 @@ namespace Tests
         }
 
         [Fact]
-        public void QuitEndsTheStart()
+        public void TheStartTakesTheVersionAndTheInternetFromItsEnvironmentAndQuitEndsIt()
         {
             string home = Path.Combine(Path.GetTempPath(), "monopoly-home-" + Guid.NewGuid().ToString("N"));
             var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Host.dll") + " Monopoly")
@@ -128,11 +128,18 @@ namespace Tests
                 RedirectStandardError = true
             };
             start.Environment["HOME"] = home;
+            start.Environment["RemoteSettings_GameVersion_ReSkin1"] = "1.1";
+            start.Environment["InternetReachability"] = "NotReachable";
             using (Process host = Process.Start(start))
             {
+                host.StandardInput.WriteLine("screen mLatestBuildScreen");
+                host.StandardInput.WriteLine("tap UIManager UIManager.UpdateGame");
+                host.StandardInput.WriteLine("key Escape");
                 host.StandardInput.WriteLine("tap UIManager UIManager.OnSetupProfile");
                 host.StandardInput.WriteLine("tap mProfileScreen ProfileHandler.OnDoneComplete");
                 host.StandardInput.WriteLine("screen mTitleProfileName");
+                host.StandardInput.WriteLine("tap UIManager UIManager.StartOnlineMultiplayer");
+                host.StandardInput.WriteLine("screen mNoInternetScreen");
                 host.StandardInput.WriteLine("tap UIManager UIManager.OnQuitGame");
                 host.StandardInput.WriteLine("screen mTitleProfileName");
                 host.StandardInput.Flush();
@@ -140,7 +147,8 @@ namespace Tests
                 string output = host.StandardOutput.ReadToEnd();
                 Assert.True(host.WaitForExit(20000));
                 Assert.Equal(0, host.ExitCode);
-                Assert.Equal("mTitleProfileName \"Guest\"", output.Trim());
+                Assert.StartsWith("mLatestBuildScreen\nOpenURL: https://play.google.com/", output);
+                Assert.EndsWith("mTitleProfileName \"Guest\"\nmNoInternetScreen", output.Trim());
             }
             Assert.True(File.Exists(Path.Combine(home, ".local", "share", "Monopoly", "Monopoly-PlayerPrefs.json")));
             Directory.Delete(home, true);
