@@ -39,6 +39,23 @@ namespace Tests
         }
 
         [Fact]
+        public void SwitchingThePartnerDropsTheCardsChosenBefore()
+        {
+            StartLocalGame(3);
+            Own(0, 1);
+            Own(1, 3);
+            Own(2, 6);
+            Offer("tap 3 Card.OnSelectForTrade",
+                "tap mTradeOfferWindow TradeController.LoadNextTrade",
+                "tap 1 Card.OnSelectForTrade",
+                "tap 6 Card.OnSelectForTrade");
+            Run("tap mTradeDecisionWindow TradeController.OnAcceptTradeOffer");
+            Assert.Equal(Rules.Owner.Player2, TileAt(3).mTileOwner);
+            Assert.Equal(Rules.Owner.Player1, TileAt(6).mTileOwner);
+            Assert.Equal(Rules.Owner.Player3, TileAt(1).mTileOwner);
+        }
+
+        [Fact]
         public void ADeclinedOfferChangesNothing()
         {
             StartLocalGame(2);

@@ -215,6 +215,8 @@ public class TradeController : MonoBehaviour
         mDeciderNameLabel.text = mGame.mPlayers[deciderID].mName;
 
         ResetCardList();
+        mInitiatorCardsTraded = new List<Card>();
+        mDeciderCardsTraded = new List<Card>();
 
         LoadPlayerCardList(initiatorID , mInitiatorCardContent);
         LoadPlayerCardList(deciderID , mDeciderCardContent);
