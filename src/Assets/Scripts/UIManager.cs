@@ -119,7 +119,7 @@ namespace GARTAREN.Eleven.Monopoly
             if (Advertisement.IsReady("rewardedVideo"))
             {
                 var options = new ShowOptions { resultCallback = HandleShowResult };
-                Advertisement.Show("video", options);
+                Advertisement.Show("rewardedVideo", options);
             }
             else
             {
@@ -893,7 +893,7 @@ namespace GARTAREN.Eleven.Monopoly
         {
             SceneManager.LoadSceneAsync(1);
             AsyncOperation async = SceneManager.LoadSceneAsync(0, LoadSceneMode.Additive);
-            if (async.isDone)
+            while (!async.isDone)
             {
                 yield return null;
             }
