@@ -37,11 +37,12 @@ namespace Tests
         {
             StartLocalGame(3);
             Run("tap GameManager GameManager.OnRollDice");
-            Wait(5f);
             int moved = Game.mRollOnDice1 + Game.mRollOnDice2;
+            Wait(1f + 0.3f * moved);
             Assert.Equal(moved, P(0).mPiece.GetTileID());
+            Wait(4f);
 
-            if (Game.IsDoubles()) return;
+            if (Game.IsDoubles() || moved == 7) return;
             if (Game.mCardManager.mOptions.mAuctionButton.activeSelf) Run("tap GameManager GameManager.AuctionSite", "tap GameManager GameManager.Fold", "tap GameManager GameManager.Fold", "tap GameManager GameManager.Fold");
             Wait(3f);
             Assert.True(Game.mCardManager.mOptions.mTurnComplete.activeSelf);

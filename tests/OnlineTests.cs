@@ -40,8 +40,10 @@ namespace Tests
 
             Run("tap GameManager GameManager.OnRollDice");
             Assert.StartsWith("OnRollDice,", Game.mPhoton.mExecutedQueueList.Last());
-            Wait(6f);
-            Assert.Equal(Game.mRollOnDice1 + Game.mRollOnDice2, P(0).mPiece.GetTileID());
+            int moved = Game.mRollOnDice1 + Game.mRollOnDice2;
+            Wait(1f + 0.3f * moved);
+            Assert.Equal(moved, P(0).mPiece.GetTileID());
+            Wait(4f);
             Assert.Empty(Game.mPhoton.mPhotonQueue);
             NoErrors();
         }
