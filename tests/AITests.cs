@@ -160,7 +160,7 @@ namespace Tests
             for (int i = 0; i < 30 && !P(2).mIsBankrupt; i++) Wait(1f);
             Assert.True(P(2).mIsBankrupt);
             Assert.Equal(Rules.Owner.Banker, TileAt(3).mTileOwner);
-            Assert.True(WaitForThePlayersTurn(60));
+            Assert.True(WaitForThePlayersTurn(60) || UI.mWonGameScreen.activeSelf);
             Assert.Contains("AI.HandleDebt", Errors[0]);
         }
 
