@@ -80,8 +80,11 @@ namespace Tests
         {
             Game.mIsLocalPlayerMove = true;
             Game.OnRollDisplay(die1, die2);
-            Wait(1f + 0.3f * (die1 + die2));
+            WaitForTheMove(die1 + die2);
         }
+
+        /// <summary>Runs frames until a piece moving that many tiles has landed, before a card it draws plays out.</summary>
+        protected static void WaitForTheMove(int tiles) { Wait(1f + 0.3f * tiles); }
 
         protected static Player Active { get { return Game.mPlayers[Game.GetActiveID()]; } }
         protected static Player P(int index) { return Game.mPlayers[index]; }

@@ -38,7 +38,7 @@ namespace Tests
             StartLocalGame(3);
             Run("tap GameManager GameManager.OnRollDice");
             int moved = Game.mRollOnDice1 + Game.mRollOnDice2;
-            Wait(1f + 0.3f * moved);
+            WaitForTheMove(moved);
             Assert.Equal(moved, P(0).mPiece.GetTileID());
             Wait(4f);
 

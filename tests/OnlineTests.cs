@@ -41,7 +41,7 @@ namespace Tests
             Run("tap GameManager GameManager.OnRollDice");
             Assert.StartsWith("OnRollDice,", Game.mPhoton.mExecutedQueueList.Last());
             int moved = Game.mRollOnDice1 + Game.mRollOnDice2;
-            Wait(1f + 0.3f * moved);
+            WaitForTheMove(moved);
             Assert.Equal(moved, P(0).mPiece.GetTileID());
             Wait(4f);
             Assert.Empty(Game.mPhoton.mPhotonQueue);
