@@ -3,15 +3,15 @@ using UnityEngine;
 namespace GARTAREN.Eleven.Monopoly
 {
 	[System.Serializable]
-	public class CardPrefabs
+	public class Previews
 	{
-		public GameObject mCityCardPrefab;
-		public GameObject mStationCardPrefab;
-		public GameObject mElectricCompanyPrefab;
-		public GameObject mWaterworksCompanyPrefab;
-		public GameObject mIncomeTaxPrefab;
-		public GameObject mSuperTaxPrefab;
-		public GameObject mChancePrefab;
-		public GameObject mCommunityPrefab;
+		public Card mCityCardHandler;
+		public Card mStationCardHandler;
+		public Card mElectricCompanyCardHandler;
+		public Card mWaterworksCompanyCardHandler;
+		public Card mChanceCardHandler;
+		public Card mCommunityChestCardHandler;
+		public Card mIncomeTaxCardHandler;
+		public Card mSuperTaxCardHandler;
 	}
 }
