@@ -99,8 +99,8 @@ namespace GARTAREN.Eleven.Monopoly
 
         public TimeController mTimeController;
 
-        private List<Card> cardListA = null;
-        private List<Card> cardListB = null;
+        private List<Card> mPlayer1MortgagedCards = null;
+        private List<Card> mPlayer2MortgagedCards = null;
 
         private TextMeshProUGUI mTradeButtonText;
         private TextMeshProUGUI mRepayDebtText;
@@ -282,8 +282,7 @@ namespace GARTAREN.Eleven.Monopoly
         {
             string playerName = mPlayers[(int)player].mName;
 
-            GameObject prefab = Instantiate<GameObject>(mLogPrefab, mLogParent);
-            EventLog log = prefab.GetComponent<EventLog>();
+            EventLog log = Instantiate<GameObject>(mLogPrefab, mLogParent).GetComponent<EventLog>();
 
             string logMessage = string.Empty;
             switch (logType)
@@ -343,7 +342,7 @@ namespace GARTAREN.Eleven.Monopoly
                     logMessage = "<b>" + playerName + " had to advance to GO.";
                     break;
                 case Game.LogType.Chance1:
-                    logMessage = ((int)MonopolyConstants.Skin) == 0 ? "<b>" + playerName + " took a trip to HOWRAH STATION." : "<b>" + playerName + " took a trip to MARYLEBONE STATION.";
+                    logMessage = MonopolyConstants.Skin == MonopolyConstants.Skins.Business ? "<b>" + playerName + " took a trip to HOWRAH STATION." : "<b>" + playerName + " took a trip to MARYLEBONE STATION.";
                     break;
                 case Game.LogType.Chance2:
                     logMessage = "<b>" + playerName + " got paid " + MonopolyConstants.Currency + "50 by the bank.";
@@ -355,7 +354,7 @@ namespace GARTAREN.Eleven.Monopoly
                     logMessage = "<b>" + playerName + " had to make GENERAL REPAIRS for " + MonopolyConstants.Currency + cost + ".";
                     break;
                 case Game.LogType.Chance5:
-                    logMessage = ((int)MonopolyConstants.Skin) == 0 ? "<b>" + playerName + " had to advance to JAIPUR." : "<b>" + playerName + " had to advance to TRAFALGAR SQUARE.";
+                    logMessage = MonopolyConstants.Skin == MonopolyConstants.Skins.Business ? "<b>" + playerName + " had to advance to JAIPUR." : "<b>" + playerName + " had to advance to TRAFALGAR SQUARE.";
                     break;
                 case Game.LogType.Chance6:
                     logMessage = "<b>" + playerName + " won a crossword competition with a prize of " + MonopolyConstants.Currency + cost + ".";
@@ -376,7 +375,7 @@ namespace GARTAREN.Eleven.Monopoly
                     logMessage = "<b>" + playerName + " had to pay school fees of " + MonopolyConstants.Currency + cost + ".";
                     break;
                 case Game.LogType.Chance12:
-                    logMessage = ((int)MonopolyConstants.Skin) == 0 ? "<b>" + playerName + " had advance to MUMBAI." : "<b>" + playerName + " had advance to MAYFAIR.";
+                    logMessage = MonopolyConstants.Skin == MonopolyConstants.Skins.Business ? "<b>" + playerName + " had advance to MUMBAI." : "<b>" + playerName + " had advance to MAYFAIR.";
                     break;
                 case Game.LogType.Chance13:
                     logMessage = "<b>" + playerName + " received " + MonopolyConstants.Currency + cost + " on a building loan maturity.";
@@ -385,7 +384,7 @@ namespace GARTAREN.Eleven.Monopoly
                     logMessage = "<b>" + playerName + " fined for " + MonopolyConstants.Currency + cost + " for drunk in charge.";
                     break;
                 case Game.LogType.Chance15:
-                    logMessage = ((int)MonopolyConstants.Skin) == 0 ? "<b>" + playerName + " had to advance to LUDHIANA." : "<b>" + playerName + " had to advance to PALL MALL.";
+                    logMessage = MonopolyConstants.Skin == MonopolyConstants.Skins.Business ? "<b>" + playerName + " had to advance to LUDHIANA." : "<b>" + playerName + " had to advance to PALL MALL.";
                     break;
                 case Game.LogType.CommunityChest0:
                     logMessage = "<b>" + playerName + " received " + MonopolyConstants.Currency + cost + " because of a Bank error.";
@@ -430,7 +429,7 @@ namespace GARTAREN.Eleven.Monopoly
                     logMessage = "<b>" + playerName + " got sent to JAIL.";
                     break;
                 case Game.LogType.CommunityChest14:
-                    logMessage = ((int)MonopolyConstants.Skin) == 0 ? "<b>" + playerName + " had to go back to GUWAHATI." : "<b>" + playerName + " had to go back to OLD KENT ROAD.";
+                    logMessage = MonopolyConstants.Skin == MonopolyConstants.Skins.Business ? "<b>" + playerName + " had to go back to GUWAHATI." : "<b>" + playerName + " had to go back to OLD KENT ROAD.";
                     break;
                 case Game.LogType.CommunityChest15:
                     logMessage = "<b>" + playerName + " received " + MonopolyConstants.Currency + cost + " on Annuity Maturity.";
@@ -505,11 +504,8 @@ namespace GARTAREN.Eleven.Monopoly
         public void OnBuySite(int activeID = -1, int auctionCost = -1, JobQueueComplete OnJobComplete = null)
         {
             Debugger.Log("OnBuySite called", Debugger.UI);
-            int cost = 0;
-            int ID = 0;
-
-            cost = (auctionCost == -1) ? mBoard.GetTileValue(mCurrentTileID) : auctionCost;
-            ID = (activeID == -1) ? mActiveID : activeID;
+            int cost = (auctionCost == -1) ? mBoard.GetTileValue(mCurrentTileID) : auctionCost;
+            int ID = (activeID == -1) ? mActiveID : activeID;
 
             DeductMoney(ID, cost);
             mBoard.ShowTip(Board.Tips.None);
@@ -579,7 +575,7 @@ namespace GARTAREN.Eleven.Monopoly
 
         public void OnBuyUtility(int activeID = -1, int auctionCost = -1, JobQueueComplete OnJobComplete = null)
         {
-            int cost = (auctionCost == -1) ? mBoard.GetTileValue(mCurrentTileID) : auctionCost; ;
+            int cost = (auctionCost == -1) ? mBoard.GetTileValue(mCurrentTileID) : auctionCost;
             int ID = (activeID == -1) ? mActiveID : activeID;
 
             DeductMoney(ID, cost);
@@ -855,13 +851,13 @@ namespace GARTAREN.Eleven.Monopoly
                 mCardManager.mOptions.mDeclareBankruptcy.SetActive(true);
                 mCardManager.mOptions.mRepayDebt.SetActive(true);
 
-                bool flag = mPlayers[mLocalID].CanRepayDebt();
-                mCardManager.mOptions.mRepayDebt.GetComponent<Button>().interactable = flag;
+                bool canRepayDebt = mPlayers[mLocalID].CanRepayDebt();
+                mCardManager.mOptions.mRepayDebt.GetComponent<Button>().interactable = canRepayDebt;
                 if (mRepayDebtText == null)
                 {
                     mRepayDebtText = mCardManager.mOptions.mRepayDebt.GetComponentInChildren<TextMeshProUGUI>();
                 }
-                mRepayDebtText.alpha = flag ? 1 : 0.5f;
+                mRepayDebtText.alpha = canRepayDebt ? 1 : 0.5f;
             }
         }
 
@@ -920,7 +916,6 @@ namespace GARTAREN.Eleven.Monopoly
                 TIL    : Even though these functions are short, don't converge routines. Keep them different and break it to call the same sub routine if they are similar.
             ***************/
             mCardManager.HidePreviewCard();
-            int id = piece.GetTileID();
             int playerID = (int)piece.PieceOwner;
 
             int CC_Index = 0;
@@ -961,7 +956,7 @@ namespace GARTAREN.Eleven.Monopoly
                         mCardManager.mOptions.mPayFineButton.GetComponentInChildren<TextMeshProUGUI>().alpha = canPay ? 1 : 0.5f;
                         mCardManager.mOptions.mTakeAChance.SetActive(true);
                         mBoard.mBoardUI.mPayOrTakeChanceWindow.SetActive(true);
-                        if ((int)MonopolyConstants.Skin == 0)
+                        if (MonopolyConstants.Skin == MonopolyConstants.Skins.Business)
                         {
                             card.SetParent(mBoard.mBoardUI.mPayOrTakeChanceWindow.transform.GetChild(1), mVectTwo);
                         }
@@ -1023,7 +1018,6 @@ namespace GARTAREN.Eleven.Monopoly
         public bool OnChanceDraw(Piece piece, JobQueueComplete OnJobComplete)
         {
             mCardManager.HidePreviewCard();
-            int id = piece.GetTileID();
             int playerID = (int)piece.PieceOwner;
 
             int C_Index = 0;
@@ -1210,7 +1204,6 @@ namespace GARTAREN.Eleven.Monopoly
         {
             int indexBasedOwnerID = (int)(mBoard.mTiles[id].mTileOwner);
 
-            int count = GetTypeCount(id, Game.TileTypes.Station);
             rentValue = mProperties[id].mRentValues[GetTypeCount(id, Game.TileTypes.Station) - 1];
             mBoard.AddNotification(BoardNotifications.NotificationType.PaidRent, mPlayers[GetActiveID()], mPlayers[indexBasedOwnerID], rentValue: rentValue);
 
@@ -1455,17 +1448,17 @@ namespace GARTAREN.Eleven.Monopoly
             ************/
             UnityEngine.UI.LayoutRebuilder.ForceRebuildLayoutImmediate(mBoard.mBoardRectTransform);
 
-            Tile tileIndex = mBoard.mTiles[piece.GetTileID()];
+            Tile tile = mBoard.mTiles[piece.GetTileID()];
 
-            if (tileIndex.mTileContentsOther != null)
-                tileIndex.mTileContentsOther.GetComponent<GridLayoutGroup>().enabled = false;
-            tileIndex.mTileContents.GetComponent<GridLayoutGroup>().enabled = false;
+            if (tile.mTileContentsOther != null)
+                tile.mTileContentsOther.GetComponent<GridLayoutGroup>().enabled = false;
+            tile.mTileContents.GetComponent<GridLayoutGroup>().enabled = false;
 
             yield return new WaitForSeconds(1 * Time.deltaTime);
 
-            if (tileIndex.mTileContentsOther != null)
-                tileIndex.mTileContentsOther.GetComponent<GridLayoutGroup>().enabled = true;
-            tileIndex.mTileContents.GetComponent<GridLayoutGroup>().enabled = true;
+            if (tile.mTileContentsOther != null)
+                tile.mTileContentsOther.GetComponent<GridLayoutGroup>().enabled = true;
+            tile.mTileContents.GetComponent<GridLayoutGroup>().enabled = true;
         }
         // Game
         public void OnOpenTrading()
@@ -1616,16 +1609,14 @@ namespace GARTAREN.Eleven.Monopoly
             if (mPlayers[ID].mHasGetOutOfJailChanceCard)
             {
                 mPlayers[ID].mHasGetOutOfJailChanceCard = false;
-                Card chanceCard = mCardManager.mGetOutOfJailChanceCard;
-                chanceCard.mIsPlayerOwned = false;
+                mCardManager.mGetOutOfJailChanceCard.mIsPlayerOwned = false;
                 mCardManager.UsedGetOutOfJailChanceCard();
                 LogEvent(Game.LogType.JailCardUse, (Game.Owner)ID, "(CHANCE)", 0);
             }
             else if (mPlayers[ID].mHasGetOutOfJailCommunityChestCard)
             {
                 mPlayers[ID].mHasGetOutOfJailCommunityChestCard = false;
-                Card CCCard = mCardManager.mGetOutOfJailCommunityChestCard;
-                CCCard.mIsPlayerOwned = false;
+                mCardManager.mGetOutOfJailCommunityChestCard.mIsPlayerOwned = false;
                 mCardManager.UsedGetOutOfJailCommunityCard();
                 LogEvent(Game.LogType.JailCardUse, (Game.Owner)ID, "(CHEST)", 0);
             }
@@ -1722,7 +1713,6 @@ namespace GARTAREN.Eleven.Monopoly
             if (mCardManager.mChanceCards.Count == 0)
                 mCardManager.RefillChanceCards();
 
-            int Index = mCardManager.mChanceCards[0].mCardID;
             Card card = mCardManager.mChanceCards[0];
 
             Debug.Log("Play Show Chance Notification");
@@ -2027,23 +2017,23 @@ namespace GARTAREN.Eleven.Monopoly
 
         private void LoadCommunityChest(int[] list, int count)
         {
-            List<Card> mRootList = new List<Card>();
-            mRootList.AddRange(mCardManager.mCommunityChestCards);
+            List<Card> rootList = new List<Card>();
+            rootList.AddRange(mCardManager.mCommunityChestCards);
 
             for (int i = 0; i < count; i++)
             {
-                mCardManager.mCommunityChestCards[i] = mRootList[list[i]];
+                mCardManager.mCommunityChestCards[i] = rootList[list[i]];
             }
         }
 
         private void LoadChanceChest(int[] list, int count)
         {
-            List<Card> mRootList = new List<Card>();
-            mRootList.AddRange(mCardManager.mChanceCards);
+            List<Card> rootList = new List<Card>();
+            rootList.AddRange(mCardManager.mChanceCards);
 
             for (int i = 0; i < count; i++)
             {
-                mCardManager.mChanceCards[i] = mRootList[list[i]];
+                mCardManager.mChanceCards[i] = rootList[list[i]];
             }
         }
         private void SendShuffleListsSyntax()
@@ -2201,8 +2191,8 @@ namespace GARTAREN.Eleven.Monopoly
             {
                 try
                 {
-                    int a = int.Parse(deciderCardsSplits[i]);
-                    Card card = mCardManager.mCards[a];
+                    int cardID = int.Parse(deciderCardsSplits[i]);
+                    Card card = mCardManager.mCards[cardID];
                     card.outGoingTrade.SetActive(false);
                     card.inComingTrade.SetActive(false);
                     card.mIsInTrade = true;
@@ -2220,8 +2210,8 @@ namespace GARTAREN.Eleven.Monopoly
             {
                 try
                 {
-                    int a = int.Parse(initiatorCardSplits[i]);
-                    Card card = mCardManager.mCards[a];
+                    int cardID = int.Parse(initiatorCardSplits[i]);
+                    Card card = mCardManager.mCards[cardID];
                     card.outGoingTrade.SetActive(false);
                     card.inComingTrade.SetActive(false);
                     card.mIsInTrade = true;
@@ -2269,7 +2259,7 @@ namespace GARTAREN.Eleven.Monopoly
             mPostTradeLocalID = -1;
             mPlayer1InTrade = -1;
             mPlayer2InTrade = -1;
-            List<Card> cardListA = new List<Card>();
+            List<Card> mortgagedCards = new List<Card>();
 
             int len = outgoing.Count;
             for (int i = 0; i < len; i++)
@@ -2283,18 +2273,18 @@ namespace GARTAREN.Eleven.Monopoly
                 LogEvent(Game.LogType.TradedCard, (Game.Owner)deciderID, outgoing[i].mProperty.mName, 0);
 
                 if (outgoing[i].mCardState == Game.CardState.InMortgage)
-                    cardListA.Add(outgoing[i]);
+                    mortgagedCards.Add(outgoing[i]);
             }
 
             if (mLocalID == deciderID && !IsLocalMultiplayer())
             {
-                OnTradedMortgagedTiles(cardListA);
+                OnTradedMortgagedTiles(mortgagedCards);
             }
             else if (mLocalID != deciderID && IsSingleplayer())
             {
-                mKeepMortgagedCost = GetMortgagedValue(cardListA);
-                mTradedMortgagedTile = cardListA;
-                mTradeMortgageSyntax = RetrieveSyntax(cardListA);
+                mKeepMortgagedCost = GetMortgagedValue(mortgagedCards);
+                mTradedMortgagedTile = mortgagedCards;
+                mTradeMortgageSyntax = RetrieveSyntax(mortgagedCards);
                 if (mKeepMortgagedCost != 0)
                     mAI.OnTradedMortgagedProperty(deciderID);
             }
@@ -2302,10 +2292,10 @@ namespace GARTAREN.Eleven.Monopoly
             {
                 mPostTradeLocalID = mLocalID;
                 mPlayer1InTrade = deciderID;
-                this.cardListA = cardListA;
+                this.mPlayer1MortgagedCards = mortgagedCards;
             }
 
-            cardListA = new List<Card>();
+            mortgagedCards = new List<Card>();
 
             len = incoming.Count;
             for (int i = 0; i < len; i++)
@@ -2319,17 +2309,17 @@ namespace GARTAREN.Eleven.Monopoly
                 LogEvent(Game.LogType.TradedCard, (Game.Owner)initiatorID, incoming[i].mProperty.mName, 0);
 
                 if (incoming[i].mCardState == Game.CardState.InMortgage)
-                    cardListA.Add(incoming[i]);
+                    mortgagedCards.Add(incoming[i]);
             }
             if (mLocalID == initiatorID && !IsLocalMultiplayer())
             {
-                OnTradedMortgagedTiles(cardListA);
+                OnTradedMortgagedTiles(mortgagedCards);
             }
             else if (mLocalID != initiatorID && IsSingleplayer())
             {
-                mKeepMortgagedCost = GetMortgagedValue(cardListA);
-                mTradedMortgagedTile = cardListA;
-                mTradeMortgageSyntax = RetrieveSyntax(cardListA);
+                mKeepMortgagedCost = GetMortgagedValue(mortgagedCards);
+                mTradedMortgagedTile = mortgagedCards;
+                mTradeMortgageSyntax = RetrieveSyntax(mortgagedCards);
                 if (mKeepMortgagedCost != 0)
                     mAI.OnTradedMortgagedProperty(initiatorID);
             }
@@ -2337,7 +2327,7 @@ namespace GARTAREN.Eleven.Monopoly
             {
                 mPostTradeLocalID = mLocalID;
                 mPlayer2InTrade = initiatorID;
-                this.cardListB = cardListA;
+                this.mPlayer2MortgagedCards = mortgagedCards;
             }
 
             mCardManager.SetCardsPlayable(incoming);
@@ -2358,16 +2348,12 @@ namespace GARTAREN.Eleven.Monopoly
             {
                 Debug.Log("Param Count 1: " + incoming.Count);
                 Debug.Log("Param Count 2: " + outgoing.Count);
-                int i = incoming.Count;
-                int j = outgoing.Count;
-                int k = initiatorTransferAmount;
-                int l = deciderTransferAmount;
 
                 List<int> vals = new List<int>();
-                vals.Add(i);
-                vals.Add(j);
-                vals.Add(k);
-                vals.Add(l);
+                vals.Add(incoming.Count);
+                vals.Add(outgoing.Count);
+                vals.Add(initiatorTransferAmount);
+                vals.Add(deciderTransferAmount);
 
                 mBoard.AddNotification(BoardNotifications.NotificationType.Traded, mPlayers[initiatorID], mPlayers[deciderID], vals: vals);
             }
@@ -2389,18 +2375,18 @@ namespace GARTAREN.Eleven.Monopoly
 
         private void OnTradedMortgagedInLocalMultiplayer()
         {
-            if (cardListA != null && cardListA.Count != 0)
+            if (mPlayer1MortgagedCards != null && mPlayer1MortgagedCards.Count != 0)
             {
                 mLocalID = mPlayer1InTrade;
-                List<Card> cards = this.cardListA;
-                this.cardListA = null;
+                List<Card> cards = this.mPlayer1MortgagedCards;
+                this.mPlayer1MortgagedCards = null;
                 OnTradedMortgagedTiles(cards);
             }
-            else if (cardListB != null && cardListB.Count != 0)
+            else if (mPlayer2MortgagedCards != null && mPlayer2MortgagedCards.Count != 0)
             {
                 mLocalID = mPlayer2InTrade;
-                List<Card> cards = this.cardListB;
-                this.cardListB = null;
+                List<Card> cards = this.mPlayer2MortgagedCards;
+                this.mPlayer2MortgagedCards = null;
                 OnTradedMortgagedTiles(cards);
             }
         }
@@ -2544,21 +2530,21 @@ namespace GARTAREN.Eleven.Monopoly
         public List<Card> RetrieveCardList(string syntax)
         {
             List<Card> cardList = new List<Card>();
-            string[] deciderCardsSplits = null;
+            string[] cardSplits = null;
 
             if (syntax != string.Empty)
-                deciderCardsSplits = syntax.Split(' ');
+                cardSplits = syntax.Split(' ');
 
             int splitsLength = 0;
 
-            if (deciderCardsSplits != null) splitsLength = deciderCardsSplits.Length;
+            if (cardSplits != null) splitsLength = cardSplits.Length;
 
             for (int i = 0; i < splitsLength; i++)
             {
                 try
                 {
-                    int a = int.Parse(deciderCardsSplits[i]);
-                    Card card = mCardManager.mCards[a];
+                    int cardID = int.Parse(cardSplits[i]);
+                    Card card = mCardManager.mCards[cardID];
                     card.outGoingTrade.SetActive(false);
                     card.inComingTrade.SetActive(false);
                     cardList.Add(card);
@@ -2790,9 +2776,7 @@ namespace GARTAREN.Eleven.Monopoly
         {
             Property property = mProperties[tile.GetID()];
             int houses = tile.mHouses == 4 ? 0 : 1;
-            int housesCost = property.mConstruction;
-
-            int cost = housesCost;
+            int cost = property.mConstruction;
 
             if (mPlayers[mActiveID].mMoney >= cost)
             {
@@ -2829,8 +2813,7 @@ namespace GARTAREN.Eleven.Monopoly
 
             if (houses > 0)
             {
-                string name = mBoard.GetCityName(tileIndex);
-                LogEvent(Game.LogType.BuiltHouse, (Game.Owner)ID, name, cost);
+                LogEvent(Game.LogType.BuiltHouse, (Game.Owner)ID, mBoard.GetCityName(tileIndex), cost);
             }
 
             if (buildHotel)
@@ -2858,9 +2841,9 @@ namespace GARTAREN.Eleven.Monopoly
         {
             Property property = mProperties[tile.GetID()];
             int houses = tile.mHasHotel ? 0 : 1;
-            int hotels = tile.mHasHotel ? property.mConstruction / 2 : 0;
+            int hotelCost = tile.mHasHotel ? property.mConstruction / 2 : 0;
 
-            SellHousesAndHotel(tile, tile.GetID(), houses * property.mConstruction / 2, hotels, houses, houses == 0);
+            SellHousesAndHotel(tile, tile.GetID(), houses * property.mConstruction / 2, hotelCost, houses, houses == 0);
         }
 
         public void SellHousesAndHotel(Tile tile, int tileIndex, int houseCost, int hotelCost, int houses, bool sellHotel)
@@ -2872,7 +2855,6 @@ namespace GARTAREN.Eleven.Monopoly
         public void OnSellHousesAndHotel(Tile tile, int tileIndex, int houseCost, int hotelCost, int houses, bool sellHotel, int ID, JobQueueComplete OnJobComplete = null)
         {
             Debug.Log("OnSellHousesAndHotel: " + ID + "; mLocalID: " + mLocalID);
-            Property property = mProperties[tileIndex];
 
             int cost = houseCost + hotelCost;
             CreditMoney(ID, cost);
@@ -3038,7 +3020,7 @@ namespace GARTAREN.Eleven.Monopoly
             }
 
             mAuctionHouse.OnAuctionWon(money, ID, OnAuctionClosed, OnJobComplete);
-            LogEvent(Game.LogType.AuctionWon, (Game.Owner)ID, string.Empty + mProperties[mCurrentTileID].mName, money);
+            LogEvent(Game.LogType.AuctionWon, (Game.Owner)ID, mProperties[mCurrentTileID].mName, money);
         }
 
         private void OnAuctionClosed(JobQueueComplete OnJobComplete, int ID, int money)
@@ -3224,7 +3206,7 @@ namespace GARTAREN.Eleven.Monopoly
                 System.Random randomGenerator = new System.Random();
                 for (int i = 0; i < 4; i++)
                 {
-                    digits += ((int)randomGenerator.Next(1, 10)) * multiplier;
+                    digits += randomGenerator.Next(1, 10) * multiplier;
                     multiplier *= 10;
                 }
                 mRoomCode = digits;
