@@ -215,11 +215,11 @@ namespace GARTAREN.Eleven.Monopoly
             Vector2 boardSize = FetchBoard(screenWidth, screenHeight);
             mBoardUI.mBoardRectTransform.sizeDelta = boardSize;
 
-            float boardWidth = mCornerTiles[0].GetComponent<RectTransform>().rect.width;
+            float cornerWidth = mCornerTiles[0].GetComponent<RectTransform>().rect.width;
             Debug.Log("ScreenWidth : " + screenWidth);
-            Debug.Log("Width : " + boardWidth);
+            Debug.Log("Width : " + cornerWidth);
 
-            float anchorPoint = screenWidth / 2f - boardWidth / 2f;
+            float anchorPoint = screenWidth / 2f - cornerWidth / 2f;
             Debug.Log("ArchorPointValue : " + anchorPoint);
 
             mCornerTiles[0].mTileTransform.localPosition = new Vector3(anchorPoint, -anchorPoint);
@@ -479,22 +479,22 @@ namespace GARTAREN.Eleven.Monopoly
                 file = Resources.Load("8Board") as TextAsset;
             }
 
-            var n = JSON.Parse(file.text);
-            var m = n["Tiles"].AsArray;
+            var boardJson = JSON.Parse(file.text);
+            var tileNodes = boardJson["Tiles"].AsArray;
 
-            int count = m.Count;
+            int count = tileNodes.Count;
             mTileGroupCounts = new int[8] { 0, 0, 0, 0, 0, 0, 0, 0 };
 
             for (int i = 0; i < count; i++)
             {
-                mGame.OnAddProperty(m[i]["Index"].AsInt,
-                                    m[i]["Type"],
-                                    m[i]["Name"],
-                                    m[i]["Buyout"].AsInt,
-                                    m[i]["Rent"],
-                                    m[i]["Construction"].AsInt,
-                                    m[i]["Group"]);
-                OnLoadTile(m[i], i);
+                mGame.OnAddProperty(tileNodes[i]["Index"].AsInt,
+                                    tileNodes[i]["Type"],
+                                    tileNodes[i]["Name"],
+                                    tileNodes[i]["Buyout"].AsInt,
+                                    tileNodes[i]["Rent"],
+                                    tileNodes[i]["Construction"].AsInt,
+                                    tileNodes[i]["Group"]);
+                OnLoadTile(tileNodes[i], i);
             }
         }
 
@@ -603,7 +603,7 @@ namespace GARTAREN.Eleven.Monopoly
             goConfig.setEaseType(GoEaseType.Linear);
             goConfig.addTweenProperty(scaleProperty);
 
-            var tween = Go.to(trans, time, goConfig);
+            Go.to(trans, time, goConfig);
         }
 
         private void OnLoadTile(JSONNode tile, int index)
@@ -616,7 +616,7 @@ namespace GARTAREN.Eleven.Monopoly
             switch ((string)tile["Type"])
             {
                 case "City":
-                    OnLoadCityTile(index, (string)tile["Name"], tile["Buyout"].AsInt, tile["Rent"], tile["Construction"].AsInt, tile["Group"]);
+                    OnLoadCityTile(index, tile["Name"], tile["Buyout"].AsInt, tile["Rent"], tile["Construction"].AsInt, tile["Group"]);
                     break;
                 case "CommunityChest":
                     OnLoadCommunityChest(index);
@@ -857,15 +857,15 @@ namespace GARTAREN.Eleven.Monopoly
             }
         }
 
-        public void ToggleTilesEligibility(bool flag)
+        public void ToggleTilesEligibility(bool isEligible)
         {
             int count = mTiles.Count;
             for (int i = 0; i < count; i++)
             {
-                mTiles[i].ToggleEligibility(flag);
+                mTiles[i].ToggleEligibility(isEligible);
             }
 
-            mExtraBoardOverlay.SetActive(flag);
+            mExtraBoardOverlay.SetActive(isEligible);
         }
 
         public void OnBuildMode(Tile tile, Property propertyData)
@@ -910,8 +910,7 @@ namespace GARTAREN.Eleven.Monopoly
 
         public bool IsAPropertyTile(int propertyID)
         {
-            bool flag = mTiles[propertyID].mTileType == Game.TileTypes.City || mTiles[propertyID].mTileType == Game.TileTypes.Station || mTiles[propertyID].mTileType == Game.TileTypes.ElectricCompany || mTiles[propertyID].mTileType == Game.TileTypes.Waterworks;
-            return flag;
+            return mTiles[propertyID].mTileType == Game.TileTypes.City || mTiles[propertyID].mTileType == Game.TileTypes.Station || mTiles[propertyID].mTileType == Game.TileTypes.ElectricCompany || mTiles[propertyID].mTileType == Game.TileTypes.Waterworks;
         }
 
         public bool IsBankOwned(int tileID)
@@ -1222,18 +1221,18 @@ namespace GARTAREN.Eleven.Monopoly
         public void AddNotification(BoardNotifications.NotificationType type, Player player1, Player player2 = null, Card card = null, int rentValue = 0, string text = "", SwfClipController vfxClip = null, List<int> vals = null)
         {
             Debugger.Log("AddNotification", Debugger.PhotonCalls);
-            NotificationDetails val = new NotificationDetails();
+            NotificationDetails notification = new NotificationDetails();
 
-            val.type = type;
-            val.player1 = player1;
-            val.player2 = player2;
-            val.card = card;
-            val.cost = rentValue;
-            val.text = text;
-            val.clip = vfxClip;
-            val.additionalOpts = vals;
+            notification.type = type;
+            notification.player1 = player1;
+            notification.player2 = player2;
+            notification.card = card;
+            notification.cost = rentValue;
+            notification.text = text;
+            notification.clip = vfxClip;
+            notification.additionalOpts = vals;
 
-            mNotificationQueue.Enqueue(val);
+            mNotificationQueue.Enqueue(notification);
             if (mIsPlayingNotification == false && mNotificationQueue.Count == 1)
             {
                 PlayNotification();
@@ -1244,48 +1243,48 @@ namespace GARTAREN.Eleven.Monopoly
         {
             Debugger.Log("PlayNotification", Debugger.PhotonCalls);
             mIsPlayingNotification = true;
-            NotificationDetails val = mNotificationQueue.Peek();
+            NotificationDetails notification = mNotificationQueue.Peek();
             mGame.mCardManager.ClosePreview();
-            switch (val.type)
+            switch (notification.type)
             {
                 case BoardNotifications.NotificationType.BoughtSite:
-                    mBoardNotifications.mBoughtSite.ShowBoughtSite(this, val.player1.mName, val.player1.mColor, val.cost, val.card, val.text, OnNotificationComplete);
+                    mBoardNotifications.mBoughtSite.ShowBoughtSite(this, notification.player1.mName, notification.player1.mColor, notification.cost, notification.card, notification.text, OnNotificationComplete);
                     break;
                 case BoardNotifications.NotificationType.PaidRent:
-                    mBoardNotifications.mPaidRent.ShowPaidRent(this, val.player1.mName, val.player1.mColor, val.cost, val.player2.mName, val.player2.mColor, OnNotificationComplete);
+                    mBoardNotifications.mPaidRent.ShowPaidRent(this, notification.player1.mName, notification.player1.mColor, notification.cost, notification.player2.mName, notification.player2.mColor, OnNotificationComplete);
                     break;
                 case BoardNotifications.NotificationType.PaidOffDebt:
-                    mBoardNotifications.mPaidOffDebt.ShowPaidOffDebt(this, val.player1.mName, val.player1.mColor, OnNotificationComplete); ;
+                    mBoardNotifications.mPaidOffDebt.ShowPaidOffDebt(this, notification.player1.mName, notification.player1.mColor, OnNotificationComplete);
                     break;
                 case BoardNotifications.NotificationType.Overspeeding:
-                    mBoardNotifications.mOverspeeding.ShowOverspeeding(this, val.player1.mName, val.player1.mColor, OnNotificationComplete);
+                    mBoardNotifications.mOverspeeding.ShowOverspeeding(this, notification.player1.mName, notification.player1.mColor, OnNotificationComplete);
                     break;
                 case BoardNotifications.NotificationType.GoToJail:
-                    mBoardNotifications.mGoToJail.ShowGoToJail(this, val.player1.mName, val.player1.mColor, OnNotificationComplete);
+                    mBoardNotifications.mGoToJail.ShowGoToJail(this, notification.player1.mName, notification.player1.mColor, OnNotificationComplete);
                     break;
                 case BoardNotifications.NotificationType.JustVisiting:
-                    mBoardNotifications.mJustVisiting.ShowJustVisiting(this, val.player1.mName, val.player1.mColor, OnNotificationComplete);
+                    mBoardNotifications.mJustVisiting.ShowJustVisiting(this, notification.player1.mName, notification.player1.mColor, OnNotificationComplete);
                     break;
                 case BoardNotifications.NotificationType.PaidTax:
-                    mBoardNotifications.mPaidTax.ShowTaxPaid(this, val.player1.mName, val.player1.mColor, val.cost, OnNotificationComplete);
+                    mBoardNotifications.mPaidTax.ShowTaxPaid(this, notification.player1.mName, notification.player1.mColor, notification.cost, OnNotificationComplete);
                     break;
                 case BoardNotifications.NotificationType.Salary:
                     AudioManager.instance.PlaySuccess();
-                    val.clip.gameObject.SetActive(true);
-                    val.clip.OnStopPlayingEvent += OnVFXComplete;
-                    val.clip.Play(true);
+                    notification.clip.gameObject.SetActive(true);
+                    notification.clip.OnStopPlayingEvent += OnVFXComplete;
+                    notification.clip.Play(true);
                     break;
                 case BoardNotifications.NotificationType.TradeAccepted:
                     AudioManager.instance.PlayTradeAccepted();
-                    val.clip.gameObject.SetActive(true);
-                    val.clip.OnStopPlayingEvent += OnVFXComplete;
-                    val.clip.Play(true);
+                    notification.clip.gameObject.SetActive(true);
+                    notification.clip.OnStopPlayingEvent += OnVFXComplete;
+                    notification.clip.Play(true);
                     break;
                 case BoardNotifications.NotificationType.TradeDeclined:
                     AudioManager.instance.PlayTradeDeclined();
-                    val.clip.gameObject.SetActive(true);
-                    val.clip.OnStopPlayingEvent += OnVFXComplete;
-                    val.clip.Play(true);
+                    notification.clip.gameObject.SetActive(true);
+                    notification.clip.OnStopPlayingEvent += OnVFXComplete;
+                    notification.clip.Play(true);
                     break;
                 case BoardNotifications.NotificationType.ReachedJail:
                     mGame.mUIManager.mVFX.mGoToJailPoliceLight.OnStopPlayingEvent += OnJailVFXComplete;
@@ -1295,28 +1294,28 @@ namespace GARTAREN.Eleven.Monopoly
                     mGame.mUIManager.mVFX.mGoToJailPoliceLight2.Play(true);
                     break;
                 case BoardNotifications.NotificationType.Paid100Fine:
-                    mBoardNotifications.mPaid100Fine.ShowPaidFine(this, val.player1.mName, val.player1.mColor, 0, OnNotificationComplete);
+                    mBoardNotifications.mPaid100Fine.ShowPaidFine(this, notification.player1.mName, notification.player1.mColor, 0, OnNotificationComplete);
                     break;
                 case BoardNotifications.NotificationType.UseCard:
-                    mBoardNotifications.mUseCard.ShowUsedCard(this, val.player1.mName, val.player1.mColor, 0, OnNotificationComplete);
+                    mBoardNotifications.mUseCard.ShowUsedCard(this, notification.player1.mName, notification.player1.mColor, 0, OnNotificationComplete);
                     break;
                 case BoardNotifications.NotificationType.DeclaredBankruptcy:
-                    mBoardNotifications.mBankruptcy.ShowBankruptcy(this, val.player1.mName, val.player1.mColor, 0, OnNotificationComplete);
+                    mBoardNotifications.mBankruptcy.ShowBankruptcy(this, notification.player1.mName, notification.player1.mColor, 0, OnNotificationComplete);
                     break;
                 case BoardNotifications.NotificationType.Disconnected:
-                    mBoardNotifications.mDisconnected.ShowBankruptcy(this, val.player1.mName, val.player1.mColor, 0, OnNotificationComplete);
+                    mBoardNotifications.mDisconnected.ShowBankruptcy(this, notification.player1.mName, notification.player1.mColor, 0, OnNotificationComplete);
                     break;
                 case BoardNotifications.NotificationType.TimedOut:
-                    mBoardNotifications.mTimedOut.ShowBankruptcy(this, val.player1.mName, val.player1.mColor, 0, OnNotificationComplete);
+                    mBoardNotifications.mTimedOut.ShowBankruptcy(this, notification.player1.mName, notification.player1.mColor, 0, OnNotificationComplete);
                     break;
                 case BoardNotifications.NotificationType.KickedOut:
-                    mBoardNotifications.mKickedOut.ShowBankruptcy(this, val.player1.mName, val.player1.mColor, 0, OnNotificationComplete);
+                    mBoardNotifications.mKickedOut.ShowBankruptcy(this, notification.player1.mName, notification.player1.mColor, 0, OnNotificationComplete);
                     break;
                 case BoardNotifications.NotificationType.LeftGame:
-                    mBoardNotifications.mLeftGame.ShowBankruptcy(this, val.player1.mName, val.player1.mColor, 0, OnNotificationComplete);
+                    mBoardNotifications.mLeftGame.ShowBankruptcy(this, notification.player1.mName, notification.player1.mColor, 0, OnNotificationComplete);
                     break;
                 case BoardNotifications.NotificationType.Traded:
-                    mBoardNotifications.mTraded.ShowTraded(this, val.player1.mName, val.player1.mColor, val.player2.mName, val.player2.mColor, val.additionalOpts, OnNotificationComplete);
+                    mBoardNotifications.mTraded.ShowTraded(this, notification.player1.mName, notification.player1.mColor, notification.player2.mName, notification.player2.mColor, notification.additionalOpts, OnNotificationComplete);
                     break;
             }
         }
@@ -1369,20 +1368,19 @@ namespace GARTAREN.Eleven.Monopoly
 
         public void HandlePlayerOptions()
         {
-            bool active = mGame.IsLocalPlayerTurn();
-            TogglePlayerOptionButtons(active);
+            TogglePlayerOptionButtons(mGame.IsLocalPlayerTurn());
         }
 
         TextMeshProUGUI[] playerOptionsText;
-        public void TogglePlayerOptionButtons(bool flag)
+        public void TogglePlayerOptionButtons(bool interactable)
         {
-            Debugger.Log("HandlePlayerOptions : " + flag + " because mActiveID : " + mGame.GetActiveID() + "; mLocalID : " + mGame.GetLocalID(), Debugger.UI);
+            Debugger.Log("HandlePlayerOptions : " + interactable + " because mActiveID : " + mGame.GetActiveID() + "; mLocalID : " + mGame.GetLocalID(), Debugger.UI);
             bool inDebt = mGame.mPlayers[mGame.GetLocalID()].mIsInDebt;
-            mBoardUI.mBuildButton.interactable = flag;
-            mBoardUI.mSellButton.interactable = flag;
-            mBoardUI.mMortgageButton.interactable = flag;
-            mBoardUI.mRedeemButton.interactable = flag;
-            mBoardUI.mTradeButton.interactable = flag == true ? inDebt == false : false;
+            mBoardUI.mBuildButton.interactable = interactable;
+            mBoardUI.mSellButton.interactable = interactable;
+            mBoardUI.mMortgageButton.interactable = interactable;
+            mBoardUI.mRedeemButton.interactable = interactable;
+            mBoardUI.mTradeButton.interactable = interactable == true ? inDebt == false : false;
 
             if (playerOptionsText == null)
             {
@@ -1394,7 +1392,7 @@ namespace GARTAREN.Eleven.Monopoly
                 playerOptionsText[4] = mBoardUI.mTradeButton.GetComponentInChildren<TextMeshProUGUI>();
             }
 
-            float alpha = flag == true ? 1f : 0.5f;
+            float alpha = interactable == true ? 1f : 0.5f;
 
             for (int i = 0; i < 5; i++)
             {

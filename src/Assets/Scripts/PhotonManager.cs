@@ -80,7 +80,6 @@ public class PhotonManager : Photon.MonoBehaviour
         RoomOptions roomOptions = new RoomOptions { MaxPlayers = (byte)mGame.mPlayerCount };
 
         Hashtable expectedCustomRoomProperties = new Hashtable() { { "playercount", mGame.mPlayerCount }, };
-        string roomName = "Room " + PhotonNetwork.GetRoomList().Length;
 
         PhotonNetwork.JoinRandomRoom(expectedCustomRoomProperties, roomOptions.MaxPlayers);
     }
@@ -214,19 +213,19 @@ public class PhotonManager : Photon.MonoBehaviour
         }
     }
 
-    void GetPhoto(int localID, string mode, string photoID)
+    void GetPhoto(int playerID, string mode, string photoID)
     {
         if (mode == "Facebook")
         {
-            StartCoroutine(FetchFacebookPicture(localID, photoID));
+            StartCoroutine(FetchFacebookPicture(playerID, photoID));
         }
         else
         {
-            mPhotonPlayers[localID].photo = mGame.mUIManager.mGuestPictures[int.Parse(photoID)];
+            mPhotonPlayers[playerID].photo = mGame.mUIManager.mGuestPictures[int.Parse(photoID)];
         }
     }
 
-    IEnumerator FetchFacebookPicture(int localID, string fbid)
+    IEnumerator FetchFacebookPicture(int playerID, string fbid)
     {
         string url = "https://graph.facebook.com/" + fbid + "/picture?width=300&height=300";
 
@@ -238,20 +237,20 @@ public class PhotonManager : Photon.MonoBehaviour
             Texture2D texture = www.texture;
 
             Sprite sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
-            mPhotonPlayers[localID].photo = sprite;
-            mGame.mUIManager.mPlayerObject[localID].mProfilePicture.sprite = sprite;
+            mPhotonPlayers[playerID].photo = sprite;
+            mGame.mUIManager.mPlayerObject[playerID].mProfilePicture.sprite = sprite;
         }
         else
         {
             Sprite sprite = mGame.mUIManager.mDefaultAvatar;
-            mPhotonPlayers[localID].photo = sprite;
-            mGame.mUIManager.mPlayerObject[localID].mProfilePicture.sprite = sprite;
+            mPhotonPlayers[playerID].photo = sprite;
+            mGame.mUIManager.mPlayerObject[playerID].mProfilePicture.sprite = sprite;
             Debugger.Log("www : " + www.error, Debugger.UI);
             Debugger.Log("Failed loading image", Debugger.UI);
         }
     }
 
-    void OnPhotonPlayerConnected(PhotonPlayer pp)
+    void OnPhotonPlayerConnected(PhotonPlayer newPlayer)
     {
         if (PhotonNetwork.room.PlayerCount == mGame.mPlayerCount && IsMasterClient())
         {
@@ -264,7 +263,7 @@ public class PhotonManager : Photon.MonoBehaviour
 
         mGame.mUIManager.mWaitingController.SetPlayerJoined(PhotonNetwork.room.PlayerCount, mGame.mPlayerCount);
 
-        mPhotonView.RPC("SharePlayerInfo", pp, mGame.mPlayerProfile.name, mGame.mPlayerProfile.loginMode, mGame.mPlayerProfile.id, mGame.GetLocalID());
+        mPhotonView.RPC("SharePlayerInfo", newPlayer, mGame.mPlayerProfile.name, mGame.mPlayerProfile.loginMode, mGame.mPlayerProfile.id, mGame.GetLocalID());
     }
 
     void CallStartMatch()
@@ -335,15 +334,15 @@ public class PhotonManager : Photon.MonoBehaviour
         PhotonNetwork.Disconnect();
     }
 
-    public void OnPhotonPlayerDisconnected(PhotonPlayer pp)
+    public void OnPhotonPlayerDisconnected(PhotonPlayer otherPlayer)
     {
         mGame.mUIManager.mWaitingController.SetPlayerJoined(PhotonNetwork.room.PlayerCount, mGame.mPlayerCount);
 
-        Debugger.Log("OnPhotonPlayerDisconnect : " + pp.NickName, Debugger.PhotonCalls);
+        Debugger.Log("OnPhotonPlayerDisconnect : " + otherPlayer.NickName, Debugger.PhotonCalls);
         if (mGame.IsPreGame())
         {
             Debug.Log("IsPreGame");
-            OnPlayerDisconnected_PreGame(pp.NickName);
+            OnPlayerDisconnected_PreGame(otherPlayer.NickName);
 
             if (!mGame.mIsPrivateRoom)
             {
@@ -352,7 +351,7 @@ public class PhotonManager : Photon.MonoBehaviour
                 {
                     ReopenRoom();
                 }
-                int playerID = (int)GetCustomProperties("PlayerID", pp);
+                int playerID = (int)GetCustomProperties("PlayerID", otherPlayer);
                 mGame.mUIManager.FindPlayerAgain(playerID);
             }
             else
@@ -369,7 +368,7 @@ public class PhotonManager : Photon.MonoBehaviour
             // host after migrating will send Bankruptcy commands for host player.
             if (IsMasterClient())
             {
-                OnDeclareBankruptcy_RPC(int.Parse("" + pp.NickName.ToCharArray()[6]) - 1, true);
+                OnDeclareBankruptcy_RPC(int.Parse("" + otherPlayer.NickName.ToCharArray()[6]) - 1, true);
             }
         }
     }
@@ -515,9 +514,9 @@ public class PhotonManager : Photon.MonoBehaviour
         }
     }
 
-    void OnApplicationPause(bool flag)
+    void OnApplicationPause(bool pauseStatus)
     {
-        if (flag)
+        if (pauseStatus)
         {
             // App is going on Background
             mPauseTime = DateTime.Now;
@@ -541,8 +540,7 @@ public class PhotonManager : Photon.MonoBehaviour
         {
             // App is coming on Foreground
             Debug.Log("Application unpaused");
-            TimeSpan mPauseElapsedTime = DateTime.Now.Subtract(mPauseTime);
-            double temp = mPauseElapsedTime.TotalSeconds;
+            double pausedSeconds = DateTime.Now.Subtract(mPauseTime).TotalSeconds;
 
             if (mGame.IsOnlineMultiplayer() || (mGame.IsSingleplayer() && mGame.IsFakeMultiplayer))
             {
@@ -551,16 +549,16 @@ public class PhotonManager : Photon.MonoBehaviour
                 {
                     if (mGame.mTimeController.mIsAuctionMode)
                     {
-                        mGame.mTimeController.mTimeCurrentBidSession -= (float)temp;
+                        mGame.mTimeController.mTimeCurrentBidSession -= (float)pausedSeconds;
                     }
                     else
                     {
-                        mGame.mTimeController.mTimeCurrentRound -= (float)temp;
+                        mGame.mTimeController.mTimeCurrentRound -= (float)pausedSeconds;
                     }
                 }
             }
 
-            Debug.Log("Went to background for " + temp + " seconds.");
+            Debug.Log("Went to background for " + pausedSeconds + " seconds.");
 
             if (mGame.IsOnlineMultiplayer() || (mGame.IsSingleplayer() && mGame.IsFakeMultiplayer))
             {
@@ -581,15 +579,15 @@ public class PhotonManager : Photon.MonoBehaviour
         }
     }
 
-    void OnApplicationFocus(bool flag)
+    void OnApplicationFocus(bool hasFocus)
     {
-        if (flag)
+        if (hasFocus)
         {
-            Debug.Log("Application focus: " + flag);
+            Debug.Log("Application focus: " + hasFocus);
         }
         else
         {
-            Debug.Log("Application OnFocus: " + flag);
+            Debug.Log("Application OnFocus: " + hasFocus);
         }
     }
 
@@ -905,9 +903,9 @@ public class PhotonManager : Photon.MonoBehaviour
     }
 
     // OnEndTurn(bool skipDouble)
-    public void OnEndTurn_RPC(bool mJailSkipDouble, bool isAfk)
+    public void OnEndTurn_RPC(bool skipDouble, bool isAfk)
     {
-        mPhotonView.RPC("OnEndTurn", PhotonTargets.All, mJailSkipDouble, isAfk);
+        mPhotonView.RPC("OnEndTurn", PhotonTargets.All, skipDouble, isAfk);
     }
 
     [PunRPC]
@@ -917,10 +915,10 @@ public class PhotonManager : Photon.MonoBehaviour
     }
 
     // Time Out
-    public void OnTimeOut_RPC(bool mJailSkipDouble, bool isAfk)
+    public void OnTimeOut_RPC(bool skipDouble, bool isAfk)
     {
         Debug.Log("Sending Time Out RPC Call");
-        mPhotonView.RPC("OnTimeOut", PhotonTargets.All, mJailSkipDouble, isAfk, mGame.GetActiveID());
+        mPhotonView.RPC("OnTimeOut", PhotonTargets.All, skipDouble, isAfk, mGame.GetActiveID());
     }
 
     [PunRPC]
