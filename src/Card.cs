@@ -45,8 +45,8 @@ public class Card : MonoBehaviour {
 		mCardType = TileTypes.City;
 
 		int lLength = tileRents.Length;
-		for (int index2 = 0; index2 < lLength; index2++) {
-			titleDeeds[index2].text = MonopolyConstants.Currency + tileRents[index2];
+		for (int rentIndex = 0; rentIndex < lLength; rentIndex++) {
+			titleDeeds[rentIndex].text = MonopolyConstants.Currency + tileRents[rentIndex];
 		}
 
 		tileMortgage[0].text = "Construction " + MonopolyConstants.Currency + construction + " each";
@@ -79,22 +79,22 @@ public class Card : MonoBehaviour {
 		Show ();
 	}
 
-	public void LoadElectricProperties (int tileMortgages) {
+	public void LoadElectricProperties (int mortgageValue) {
 		if (MonopolyConstants.Skin == MonopolyConstants.Skins.Business) {
-			tileMortgage[0].text = "Mortgage Value - " + MonopolyConstants.Currency + tileMortgages;
+			tileMortgage[0].text = "Mortgage Value - " + MonopolyConstants.Currency + mortgageValue;
 		} else {
-			tileMortgage[0].text = "Mortgage - " + MonopolyConstants.Currency + tileMortgages;
+			tileMortgage[0].text = "Mortgage - " + MonopolyConstants.Currency + mortgageValue;
 		}
 		mCardType = TileTypes.ElectricCompany;
 
 		Show ();
 	}
 
-	public void LoadWaterworksProperties (int tileMortgages) {
+	public void LoadWaterworksProperties (int mortgageValue) {
 		if (MonopolyConstants.Skin == MonopolyConstants.Skins.Business) {
-			tileMortgage[0].text = "Mortgage Value - " + MonopolyConstants.Currency + tileMortgages;
+			tileMortgage[0].text = "Mortgage Value - " + MonopolyConstants.Currency + mortgageValue;
 		} else {
-			tileMortgage[0].text = "Mortgage - " + MonopolyConstants.Currency + tileMortgages;
+			tileMortgage[0].text = "Mortgage - " + MonopolyConstants.Currency + mortgageValue;
 		}
 		mCardType = TileTypes.Waterworks;
 
@@ -225,14 +225,14 @@ public class Card : MonoBehaviour {
     {
 		List<Card> lCards = mGame.mPlayers[(int)mTile.mTileOwner].mOwnedCards.FindAll(t => t.mTile.mGroup == mTile.mGroup && t.mTile.mTileType == TileTypes.City);
 		int lCount = lCards.Count;
-		int hascard = 1;
+		int noHouses = 1;
 
 		for(int i = 0; i < lCount; i++)
         {
-			hascard *= (lCards[i].mTile.mHouses > 0) ? 0 : (1);
+			noHouses *= (lCards[i].mTile.mHouses > 0) ? 0 : (1);
 		}
-		Debugger.Log("DoGroupCardsHaveHouses : " + hascard, Debugger.Features); ;
-		return (hascard == 1) ? true : false;
+		Debugger.Log("DoGroupCardsHaveHouses : " + noHouses, Debugger.Features);
+		return (noHouses == 1) ? true : false;
 	}
 
 	public void SetParent(Transform parent, Vector3 scale) {

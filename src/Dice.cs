@@ -56,8 +56,8 @@ public class Dice : MonoBehaviour {
 			rollComplete (OnJobComplete);
 	}
 
-	public void ToggleDices(bool flag) {
-		mDice1Image.color = flag ? mDimIn : mDimOut;
-		mDice2Image.color = flag ? mDimIn : mDimOut;
+	public void ToggleDices(bool isEnabled) {
+		mDice1Image.color = isEnabled ? mDimIn : mDimOut;
+		mDice2Image.color = isEnabled ? mDimIn : mDimOut;
 	}
 }

@@ -63,13 +63,13 @@ namespace GARTAREN.Eleven.Monopoly
 				destinationID -= maxNumberOfTiles;
 			}
 
-            for (int loop = currentID + 1;loop != destinationID + 1;loop++)
+            for (int tileID = currentID + 1;tileID != destinationID + 1;tileID++)
             {
-                if (loop == maxNumberOfTiles)
+                if (tileID == maxNumberOfTiles)
                 {
 
                     //reset back to 0
-                    loop = 0;
+                    tileID = 0;
                     //Move around
 
                     collectSalary = true;
@@ -87,9 +87,9 @@ namespace GARTAREN.Eleven.Monopoly
                     }
                 }
 
-                piece.SetTileID(loop);
+                piece.SetTileID(tileID);
 
-				Jump(loop,pieceTrans);
+				Jump(tileID,pieceTrans);
 
 				yield return new WaitForSeconds (mGame.mFastForward? mGoToJailTimer: mAnimationTimer);
 
@@ -120,18 +120,18 @@ namespace GARTAREN.Eleven.Monopoly
 				destinationID = maxNumberOfTiles + destinationID;
 			}
 
-			for (int loop = currentID - 1;loop != destinationID - 1;loop--)
+			for (int tileID = currentID - 1;tileID != destinationID - 1;tileID--)
 			{
-				if (loop == -1)
+				if (tileID == -1)
 				{
 
 					//reset back to last
-					loop = maxNumberOfTiles-1;
+					tileID = maxNumberOfTiles-1;
 				}
 
-				piece.SetTileID(loop);
+				piece.SetTileID(tileID);
 
-				Jump(loop, pieceTrans);
+				Jump(tileID, pieceTrans);
 
 				yield return new WaitForSeconds (mGame.mFastForward? mGoToJailTimer: mAnimationTimer);
 
@@ -180,7 +180,7 @@ namespace GARTAREN.Eleven.Monopoly
 				jump_And_Rest.addTweenProperty (scaleTP);
 			}
 
-			GoTween t = Go.to(trans, time, jump_And_Rest);
+			Go.to(trans, time, jump_And_Rest);
 
 		}
 

@@ -136,9 +136,9 @@ namespace GARTAREN.Eleven.Monopoly {
 
             for (int index = 0; index < cardCount; ++index)
             {
-                var separateHotelCountOne = groupCards[index].mTile.mHasHotel ? 1 : 0;
+                var hotelCount = groupCards[index].mTile.mHasHotel ? 1 : 0;
 
-                if (groupCards[index].mTile.mHouses + separateHotelCountOne < minimumHouseCount)
+                if (groupCards[index].mTile.mHouses + hotelCount < minimumHouseCount)
                 {
                     minimumHouseCount = groupCards[index].mTile.mHouses;
                     Debug.Log("new minimum set to " + minimumHouseCount);
@@ -155,7 +155,7 @@ namespace GARTAREN.Eleven.Monopoly {
                 if (mOwnedCards[i].mTile.mTileType == Game.TileTypes.City && !mOwnedCards[i].IsCardInTrade())
                 {
                     Game.Group grp = mOwnedCards[i].mTile.mGroup;
-                    var cards = mOwnedCards.FindAll(t => t.mTile.mGroup == grp && t.IsCardInPlay()); ;
+                    var cards = mOwnedCards.FindAll(t => t.mTile.mGroup == grp && t.IsCardInPlay());
 
                     if (mOwnedCards[i].IsCardInPlay())
                     {
@@ -241,9 +241,9 @@ namespace GARTAREN.Eleven.Monopoly {
             }
         }
 
-        public void ToggleAuctionMode(bool flag)
+        public void ToggleAuctionMode(bool isInAuction)
         {
-            mIsInAuction = flag;
+            mIsInAuction = isInAuction;
         }
 
         public int GetHouseCount()
@@ -282,15 +282,14 @@ namespace GARTAREN.Eleven.Monopoly {
         public bool CanRepayDebt(int overloadDebt = -1)
         {
             int debt = overloadDebt == -1 ? Mathf.Abs(mMoney) : Mathf.Abs(overloadDebt);
-            int wealth = GetOwnedCards();
+            int ownedCardCount = GetOwnedCards();
             int wealthValue = 0;
 
-            for (int i = 0; i < wealth; ++i)
+            for (int i = 0; i < ownedCardCount; ++i)
             {
                 var card = mOwnedCards[i];
                 if (card.IsCardInPlay())
                 {
-                    var tileIndex = card.mTile.GetID();
                     var prop = card.mProperty;
                     var houseValue = prop.mConstruction / 2;
                     var mortgageValue = prop.mBuyout / 2;

@@ -7,7 +7,7 @@ public class TimeController : MonoBehaviour
     public float mTimeEachRound;
     public float mTimeEachBidSession;
 
-    private bool mStartTime = false;
+    private bool mIsTimerRunning = false;
     public bool mIsAuctionMode = false;
 
     public float mTimeCurrentRound;
@@ -16,7 +16,7 @@ public class TimeController : MonoBehaviour
 
     public void StartRound()
     {
-        mStartTime = true;
+        mIsTimerRunning = true;
         mTimeCurrentRound = mTimeEachRound;
     }
 
@@ -28,7 +28,7 @@ public class TimeController : MonoBehaviour
 
     public void StopTimer()
     {
-        mStartTime = false;
+        mIsTimerRunning = false;
     }
 
     public void OnAuctionComplete()
@@ -38,7 +38,7 @@ public class TimeController : MonoBehaviour
 
     void Update()
     {
-        if (mStartTime)
+        if (mIsTimerRunning)
         {
             HandleTimer();
         }

@@ -12,11 +12,11 @@ public class SettingsHandler : MonoBehaviour
 	public Image mPauseScreen_BGStatus;
 	public Image mPauseScreen_SFXStatus;
 
-    public void SetAudioStatus( bool flag1, bool flag2 )
+    public void SetAudioStatus( bool isMusicOn, bool isSfxOn )
 	{
-		mTitleScreen_BGStatus.sprite = ( flag1 ) ? mBGOn : mBGOff;
-		mPauseScreen_BGStatus.sprite = ( flag1 ) ? mBGOn : mBGOff;
-		mTitleScreen_SFXStatus.sprite = ( flag2) ? mSFXOn : mSFXOff;
-		mPauseScreen_SFXStatus.sprite = ( flag2) ? mSFXOn : mSFXOff;
+		mTitleScreen_BGStatus.sprite = ( isMusicOn ) ? mBGOn : mBGOff;
+		mPauseScreen_BGStatus.sprite = ( isMusicOn ) ? mBGOn : mBGOff;
+		mTitleScreen_SFXStatus.sprite = ( isSfxOn) ? mSFXOn : mSFXOff;
+		mPauseScreen_SFXStatus.sprite = ( isSfxOn) ? mSFXOn : mSFXOff;
 	}
 }

@@ -33,6 +33,6 @@ public class TestScript : MonoBehaviour
         config.setEaseType(GoEaseType.Linear);
         config.addTweenProperty(scaleTweenProp);
 
-        AbstractGoTween tween = Go.to(trans, time, config);
+        Go.to(trans, time, config);
     }
 }

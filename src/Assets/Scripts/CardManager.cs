@@ -160,44 +160,44 @@ namespace GARTAREN.Eleven.Monopoly {
         /// <param name="tileColor">The color of the tile.</param>
         /// <param name="owner">The owner of the tile.</param>
         public Card GenerateCard(int ID, Color tileColor, Game.Owner owner) {
-            GameObject  cardPrefab    = null;
+            GameObject  cardObject    = null;
             Card        cardComponent = null;
             Property    property      = mGame.GetProperty(ID);
 
             switch(property.mType) {
                 case Game.TileTypes.City:
-                    cardPrefab          = mPlayerCardsController.GenerateCard(mCardPrefabs.mCityCardPrefab);
-                    cardComponent       = cardPrefab.GetComponent<Card>();
+                    cardObject          = mPlayerCardsController.GenerateCard(mCardPrefabs.mCityCardPrefab);
+                    cardComponent       = cardObject.GetComponent<Card>();
                     cardComponent.LoadCityProperties(property.mName, tileColor, property.mRentValues, property.mConstruction, property.mBuyout, ID);
                     break;
                 case Game.TileTypes.Station:
-                    cardPrefab          = mPlayerCardsController.GenerateCard(mCardPrefabs.mStationCardPrefab);
-                    cardComponent       = cardPrefab.GetComponent<Card>();
+                    cardObject          = mPlayerCardsController.GenerateCard(mCardPrefabs.mStationCardPrefab);
+                    cardComponent       = cardObject.GetComponent<Card>();
                     cardComponent.LoadStationProperties(property.mName, property.mRentValues, property.mBuyout);
                     break;
                 case Game.TileTypes.ElectricCompany:
-                    cardPrefab          = mPlayerCardsController.GenerateCard(mCardPrefabs.mElectricCompanyPrefab);
-                    cardComponent       = cardPrefab.GetComponent<Card>();
+                    cardObject          = mPlayerCardsController.GenerateCard(mCardPrefabs.mElectricCompanyPrefab);
+                    cardComponent       = cardObject.GetComponent<Card>();
                     cardComponent.LoadElectricProperties(property.mBuyout / 2);
                     break;
                 case Game.TileTypes.Waterworks:
-                    cardPrefab          = mPlayerCardsController.GenerateCard(mCardPrefabs.mWaterworksCompanyPrefab);
-                    cardComponent       = cardPrefab.GetComponent<Card>();
+                    cardObject          = mPlayerCardsController.GenerateCard(mCardPrefabs.mWaterworksCompanyPrefab);
+                    cardComponent       = cardObject.GetComponent<Card>();
                     cardComponent.LoadWaterworksProperties(property.mBuyout / 2);
                     break;
                 case Game.TileTypes.IncomeTax:
-                    cardPrefab          = mPlayerCardsController.GenerateCard(mCardPrefabs.mIncomeTaxPrefab);
-                    cardComponent       = cardPrefab.GetComponent<Card>();
+                    cardObject          = mPlayerCardsController.GenerateCard(mCardPrefabs.mIncomeTaxPrefab);
+                    cardComponent       = cardObject.GetComponent<Card>();
                     cardComponent.LoadTaxProperties("INCOME TAX", mGame.mBoard.mTiles[ID].mTileValue.text);
                     break;
                 case Game.TileTypes.SuperTax:
-                    cardPrefab          = mPlayerCardsController.GenerateCard(mCardPrefabs.mSuperTaxPrefab);
-                    cardComponent       = cardPrefab.GetComponent<Card>();
+                    cardObject          = mPlayerCardsController.GenerateCard(mCardPrefabs.mSuperTaxPrefab);
+                    cardComponent       = cardObject.GetComponent<Card>();
                     cardComponent.LoadTaxProperties("SUPER TAX", mGame.mBoard.mTiles[ID].mTileValue.text);
                     break;
             }
 
-            OnCardGenerated(cardPrefab, cardComponent, ID);
+            OnCardGenerated(cardObject, cardComponent, ID);
             return cardComponent;
         }
 
@@ -291,7 +291,6 @@ namespace GARTAREN.Eleven.Monopoly {
         public void HidePreviewCard() {
             Transform       oldParent = mGame.mBoard.mBoardUI.mPreviewParent;
             Transform       newParent = mGame.mBoard.mBoardUI.mHiddenParent;
-            int             childCount = oldParent.childCount;
 
             foreach(Transform t in oldParent) {
                 t.SetParent(newParent);
@@ -411,10 +410,10 @@ namespace GARTAREN.Eleven.Monopoly {
         }
 
         public void UsedChanceCard() {
-            Card mCard = mChanceCards[0];
-            mChanceCards.Remove(mCard);
+            Card card = mChanceCards[0];
+            mChanceCards.Remove(card);
 
-            if(mCard.mCardID != 10) mUsedChanceCards.Add(mCard);
+            if(card.mCardID != 10) mUsedChanceCards.Add(card);
         }
 
         public void RefillChanceCards() {
@@ -427,10 +426,10 @@ namespace GARTAREN.Eleven.Monopoly {
         }
 
         public void UsedCommunityCard() {
-            Card mCard = mCommunityChestCards[0];
-            mCommunityChestCards.Remove(mCard);
+            Card card = mCommunityChestCards[0];
+            mCommunityChestCards.Remove(card);
 
-            if(mCard.mCardID != 11) mUsedCommunityChestCards.Add(mCard);
+            if(card.mCardID != 11) mUsedCommunityChestCards.Add(card);
         }
 
         public void RefillCommunityCards() {

@@ -176,12 +176,10 @@ public class PlayFabManager : MonoBehaviour {
     if (www.error == null) {
       Debugger.Log("Fetched Facebook Profile", Debugger.UI);
       Texture2D texture = www.texture;
-      Sprite newSprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
-      mFakePlayersData[index].photo = newSprite;
+      mFakePlayersData[index].photo = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
     }
     else {
-      Sprite newSprite = mGame.mUIManager.mDefaultAvatar;
-      mFakePlayersData[index].photo = newSprite;
+      mFakePlayersData[index].photo = mGame.mUIManager.mDefaultAvatar;
       Debugger.Log("www : " + www.error, Debugger.UI);
       Debugger.Log("Failed loading image", Debugger.UI);
     }
