@@ -168,9 +168,7 @@ namespace GARTAREN.Eleven.Monopoly
         {
             List<Card> validCardsForTrade = mAIPlayer.GetCardsNeededFromOtherPlayers();
 
-            int validCardsSize = validCardsForTrade.Count;
-
-            Card cardForTrade = validCardsForTrade[r.Next(0, validCardsSize)];
+            Card cardForTrade = validCardsForTrade[r.Next(0, validCardsForTrade.Count)];
 
             // SUBOPTIMAL: AI DOESN'T YET UNDERSTAND IN DEBT AND PROMISES UNABLE TO FULFIL
             if (cardForTrade.mProperty.mBuyout < mAIPlayer.mMoney)
@@ -219,17 +217,17 @@ namespace GARTAREN.Eleven.Monopoly
 
             for (int i = 0; i < count; i++)
             {
-                List<Card> featuredCards = cards.FindAll(delegate (Card t)
+                List<Card> groupCards = cards.FindAll(delegate (Card t)
                 {
                     return t.mTile.mGroup == (Game.Group)i && t.IsCardInPlay() && !t.IsCardInTrade();
                 });
 
                 // IF THE ENTIRE GROUP IS OWNED
-                if (featuredCards.Count == mGame.mBoard.GetGroupCounts(i))
+                if (groupCards.Count == mGame.mBoard.GetGroupCounts(i))
                 {
-                    foreach (var card in featuredCards)
+                    foreach (var card in groupCards)
                     {
-                        if (player.IsHouseBuildSymmetricallyValid(card, featuredCards)
+                        if (player.IsHouseBuildSymmetricallyValid(card, groupCards)
                             && card.mProperty.mConstruction <= playerMoney && !card.mTile.mHotelObject.activeInHierarchy)
                         {
                             feasibleCards.Add(card);
@@ -345,8 +343,7 @@ namespace GARTAREN.Eleven.Monopoly
 
         void OnAuctionSite(Tile tile, Player player)
         {
-            int tileID = tile.GetID();
-            mGame.SetCurrentTileID(tileID);
+            mGame.SetCurrentTileID(tile.GetID());
             mGame.AuctionSite();
         }
 
@@ -375,7 +372,6 @@ namespace GARTAREN.Eleven.Monopoly
             Debug.Log("DecideOnTrade called: Initiator - " + mGame.mPlayers[initiatorID].mName + "; Decider - " + mGame.mPlayers[deciderID].mName);            
             // MEANT TO SYNC THE TRADE SCENE
             mGame.mTradeDecision.OnLoadTradeOffer(initiatorID, deciderCards, initiatorMoney, deciderID, initiatorCards, deciderMoney);
-            int aiMoney = mGame.mPlayers[deciderID].mMoney;
 
             int initiatorCardSize = initiatorCards.Count;
             int deciderCardSize = deciderCards.Count;
@@ -436,7 +432,7 @@ namespace GARTAREN.Eleven.Monopoly
             bool hasGroupFlag, int initiatorID, int deciderID, bool beConsiderate, JobQueueComplete OnJobComplete = null)
         {
             float deltaDifference = 100.0f;
-            Deal mCurrentDeal = Deal.IsOkayDeal;
+            Deal currentDeal = Deal.IsOkayDeal;
 
             // Favors the decider. THIS PROPERTY BECAUSE OF ITS EFFECT OF FAVORING THE AIDECIDER IS REFERRED TO AS aggression
             if (deciderNetworth > initiatorNetworth)
@@ -459,22 +455,22 @@ namespace GARTAREN.Eleven.Monopoly
                     // WHEN THE DECIDER OBTAINS A GROUP, IT SHOULD BE BETWEEN SAY 1 - 50% GOOD
                     // WHEN AN INITIATOR HAS MORE THAN 2 HOUSES/HOTELS WHEN THE GROUP ISN'T OWNED
                     if (numPercent < 10f)
-                        mCurrentDeal = Deal.IsBadDeal;
+                        currentDeal = Deal.IsBadDeal;
                     else if(numPercent < 20f)
-                        mCurrentDeal = Deal.IsOkayDeal;
+                        currentDeal = Deal.IsOkayDeal;
                     else if(numPercent < 30f)
-                        mCurrentDeal = Deal.IsGoodDeal;
+                        currentDeal = Deal.IsGoodDeal;
                     else if (numPercent >= 40f)
-                        mCurrentDeal = Deal.IsVeryGoodDeal;
+                        currentDeal = Deal.IsVeryGoodDeal;
                 }
                 else
                 {
                     if (numPercent < 10f)
-                        mCurrentDeal = Deal.IsOkayDeal;
+                        currentDeal = Deal.IsOkayDeal;
                     else if (numPercent < 20f)
-                        mCurrentDeal = Deal.IsGoodDeal;
+                        currentDeal = Deal.IsGoodDeal;
                     else if (numPercent >= 20f)
-                        mCurrentDeal = Deal.IsVeryGoodDeal;
+                        currentDeal = Deal.IsVeryGoodDeal;
                 }
             }
             else if (initiatorNetworth >= deciderNetworth)
@@ -486,26 +482,26 @@ namespace GARTAREN.Eleven.Monopoly
                 if (numPercent < 10f)
                 {
                     if (!hasGroupFlag)
-                        mCurrentDeal = Deal.IsOkayDeal;
+                        currentDeal = Deal.IsOkayDeal;
                     else
-                        mCurrentDeal = Deal.IsBadDeal;
+                        currentDeal = Deal.IsBadDeal;
                 }
                 else
-                    mCurrentDeal = Deal.IsBadDeal;
+                    currentDeal = Deal.IsBadDeal;
             }
 
             if (beConsiderate)
             {
-                if (mCurrentDeal != Deal.IsVeryGoodDeal)
+                if (currentDeal != Deal.IsVeryGoodDeal)
                 {
                     Debug.Log("AI wants to consider taking the deal.");
-                    mCurrentDeal += 1;
+                    currentDeal += 1;
                 }
             }
 
 
             mTradeJobComplete = OnJobComplete;
-            if (IsDealFeasible(initiatorID, deciderID, mCurrentDeal))
+            if (IsDealFeasible(initiatorID, deciderID, currentDeal))
             {
                 Debug.Log("AI Accepted Trade");
                 Invoke("AcceptOffer", 2.0f);
@@ -580,8 +576,8 @@ namespace GARTAREN.Eleven.Monopoly
         #region AI Reactive Responses
         public void DecideOnPayOrTakeAChance()
         {
-            int amount = r.Next(0, 10);
-            if (mAIPlayer.mMoney > 10 && amount < 3)
+            int roll = r.Next(0, 10);
+            if (mAIPlayer.mMoney > 10 && roll < 3)
                 mGame.PayCC10Fine();
             else
                 mGame.TakeAChance();
@@ -704,10 +700,10 @@ namespace GARTAREN.Eleven.Monopoly
             Card maxBuyoutCard = null;
             for (int i = 0; i < cardCount; i++)
             {
-                int demolition = filteredCards[i].mProperty.mBuyout;
-                if (demolition > maxBuyOutValue)
+                int buyout = filteredCards[i].mProperty.mBuyout;
+                if (buyout > maxBuyOutValue)
                 {
-                    maxBuyOutValue = demolition;
+                    maxBuyOutValue = buyout;
                     maxBuyoutCard = filteredCards[i];
                 }
             }
@@ -719,10 +715,7 @@ namespace GARTAREN.Eleven.Monopoly
 
         void RecoveredAmount(DecisionComplete OnDecisionComplete)
         {
-            Player player = mAIPlayer;
-            int playerMoney = player.mMoney;
-
-            if (playerMoney < 0)
+            if (mAIPlayer.mMoney < 0)
             {
                 StartCoroutine(RecoverMoneyRoutine(OnDecisionComplete));
             }

@@ -59,9 +59,8 @@ public class AuctionHouse : MonoBehaviour
     public void OnEditAuctionField()
     {
         int input = mBidInput.text != string.Empty ? int.Parse(mBidInput.text) : mCurrentBidAmount;
-        int highestBid = GetHighestAmount();
 
-        if (highestBid >= input)
+        if (GetHighestAmount() >= input)
         {
             input = GetHighestAmount() + 1;
         }
@@ -149,21 +148,21 @@ public class AuctionHouse : MonoBehaviour
         }
 
         GameObject logGO = Instantiate(mAuctionLog, mAuctionLogParent);
-        Transform parent = logGO.transform;
+        Transform logTransform = logGO.transform;
 
         if(MonopolyConstants.Skin == MonopolyConstants.Skins.Business)
         {
-            parent.localScale = mVect1_1;
+            logTransform.localScale = mVect1_1;
         }
         else
         {
-            parent.localScale = mVectOne;
+            logTransform.localScale = mVectOne;
         }
 
 
         mPreviousLog = logGO;
-        parent.SetAsFirstSibling();
-        parent.GetChild(0).GetComponent<TextMeshProUGUI>().text = text;
+        logTransform.SetAsFirstSibling();
+        logTransform.GetChild(0).GetComponent<TextMeshProUGUI>().text = text;
         logGO.GetComponent<Image>().color = color;
 
         return logGO;
@@ -177,18 +176,18 @@ public class AuctionHouse : MonoBehaviour
         }
     }
 
-    void ToggleBidButton(bool flag)
+    void ToggleBidButton(bool interactable)
     {
-        mBidButton.interactable = flag;
-        mBidButtonText.alpha = flag ? 1 : 0.5f;
-        mBidInput.enabled = flag;
-        mBidAmountSlider.enabled = flag;
+        mBidButton.interactable = interactable;
+        mBidButtonText.alpha = interactable ? 1 : 0.5f;
+        mBidInput.enabled = interactable;
+        mBidAmountSlider.enabled = interactable;
     }
 
-    void ToggleFoldButton(bool flag)
+    void ToggleFoldButton(bool interactable)
     {
-        mFoldButton.interactable = flag;
-        mFoldButtonText.alpha = flag ? 1 : 0.5f;
+        mFoldButton.interactable = interactable;
+        mFoldButtonText.alpha = interactable ? 1 : 0.5f;
     }
 
     void SetUpAuctionPlayers()
@@ -263,9 +262,9 @@ public class AuctionHouse : MonoBehaviour
         }
         else if (!mAuctionPlayers[ID].folded)
         {
-            bool flag = ID == mCurrentBidSessionID;
-            ToggleBidButton(flag);
-            ToggleFoldButton(flag);
+            bool isCurrentBidder = ID == mCurrentBidSessionID;
+            ToggleBidButton(isCurrentBidder);
+            ToggleFoldButton(isCurrentBidder);
 
             if (mGame.mPlayers[ID].mMoney < mCurrentBidAmount)
             {
@@ -304,10 +303,10 @@ public class AuctionHouse : MonoBehaviour
             if (mGame.mPlayers[mCurrentBidSessionID].mMoney >= mCurrentBidAmount)
             {
                 Debugger.Log("mCurrentBidSessionID: " + mCurrentBidSessionID + "; Money: " + mGame.mPlayers[mCurrentBidSessionID].mMoney + "; currentBid: " + mCurrentBidAmount, Debugger.AuctionEvent);
-                bool flag = mCurrentBidSessionID == mGame.GetLocalID();
-                ToggleBidButton(flag);
-                ToggleFoldButton(flag);
-                Debugger.Log("IsLocal: " + flag, Debugger.AuctionEvent);
+                bool isLocal = mCurrentBidSessionID == mGame.GetLocalID();
+                ToggleBidButton(isLocal);
+                ToggleFoldButton(isLocal);
+                Debugger.Log("IsLocal: " + isLocal, Debugger.AuctionEvent);
             }
             else
             {
@@ -463,9 +462,7 @@ public class AuctionHouse : MonoBehaviour
                 {
                     HandleNextBidder();
                 }
-                int localID = mGame.GetLocalID();
                 int OnlyID = GetOnlyPlayer();
-                bool localFlag = (localID == OnlyID);
 
                 if (mGame.mPlayers[OnlyID].mMoney < mCurrentBidAmount)
                 {
@@ -507,28 +504,28 @@ public class AuctionHouse : MonoBehaviour
 
     bool AllPlayersFolded()
     {
-        int folded = 0;
+        int notFolded = 0;
         for (int i = 0; i < mGame.mPlayerCount; i++)
         {
             if (!mAuctionPlayers[i].folded)
             {
-                folded++;
+                notFolded++;
             }
         }
-        return folded == 0;
+        return notFolded == 0;
     }
 
     bool IsOnlyPlayer()
     {
-        int folded = 0;
+        int notFolded = 0;
         for (int i = 0; i < mGame.mPlayerCount; i++)
         {
             if (!mAuctionPlayers[i].folded)
             {
-                folded++;
+                notFolded++;
             }
         }
-        return folded == 1;
+        return notFolded == 1;
     }
 
     int GetOnlyPlayer()
@@ -568,9 +565,9 @@ public class AuctionHouse : MonoBehaviour
     public void OnAuctionWon(int money, int ID, GARTAREN.Eleven.Monopoly.AuctionComplete OnAuctionComplete, GARTAREN.Eleven.Monopoly.JobQueueComplete OnJobComplete)
     {
         mActivePlayerBiddingLabel.text = string.Empty;
-        Transform parent = CreateLog(mGame.mPlayers[ID].mName + " won.", mGame.mPlayers[ID].mColor).transform;
-        parent.GetChild(2).gameObject.SetActive(true);
-        parent.GetChild(3).gameObject.SetActive(true);
+        Transform logTransform = CreateLog(mGame.mPlayers[ID].mName + " won.", mGame.mPlayers[ID].mColor).transform;
+        logTransform.GetChild(2).gameObject.SetActive(true);
+        logTransform.GetChild(3).gameObject.SetActive(true);
         ToggleBidButton(false);
         ToggleFoldButton(false);
 

@@ -89,16 +89,16 @@ public class TradeController : MonoBehaviour
         mAskMoneySlider.value = 0;
 
         int size = mGame.mPlayerCount;
-        int counter = 0;
+        int playersInGame = 0;
         for (int i = 0; i < size; i++)
         {
             if(!mGame.mPlayers[i].mIsBankrupt)
             {
-                counter++;
+                playersInGame++;
             }
         }
 
-        if (counter == 2)
+        if (playersInGame == 2)
         {
             mLeftArrowObject.SetActive(false);
             mRightArrowObject.SetActive(false);
@@ -155,7 +155,7 @@ public class TradeController : MonoBehaviour
             }
 
             mDeciderPlayerID--;
-            mDeciderPlayerID = (int)Mathf.Abs(mDeciderPlayerID);
+            mDeciderPlayerID = Mathf.Abs(mDeciderPlayerID);
             mDeciderPlayerID = mDeciderPlayerID % mGame.mPlayerCount;
         }
 
@@ -186,9 +186,9 @@ public class TradeController : MonoBehaviour
             transList.Add(mInitiatorCardContent.GetChild(i));
         }
 
-        for (int book = 0; book < size; book++)
+        for (int i = 0; i < size; i++)
         {
-            transList[book].parent = mHiddenTransform;
+            transList[i].parent = mHiddenTransform;
         }
 
         transList = new List<Transform>();
@@ -199,9 +199,9 @@ public class TradeController : MonoBehaviour
             transList.Add(mDeciderCardContent.GetChild(i));
         }
 
-        for (int book = 0; book < size; book++)
+        for (int i = 0; i < size; i++)
         {
-            transList[book].parent = mHiddenTransform;
+            transList[i].parent = mHiddenTransform;
         }
     }
 
@@ -434,9 +434,9 @@ public class TradeController : MonoBehaviour
         else
         {
             mInitiatorHasNoCards.SetActive(false);
-            for (int book = 0; book < size; book++)
+            for (int i = 0; i < size; i++)
             {
-                initiatorCards[book].SetParent(mInitiatorCardContent, mVectTwo);
+                initiatorCards[i].SetParent(mInitiatorCardContent, mVectTwo);
             }
         }
 
@@ -449,9 +449,9 @@ public class TradeController : MonoBehaviour
         else
         {
             mDeciderHasNoCards.SetActive(false);
-            for (int book = 0; book < size; book++)
+            for (int i = 0; i < size; i++)
             {
-                deciderCards[book].SetParent(mDeciderCardContent, mVectTwo);
+                deciderCards[i].SetParent(mDeciderCardContent, mVectTwo);
             }
         }
 
@@ -499,28 +499,28 @@ public class TradeController : MonoBehaviour
     public void OnIncreaseSendAmount()
     {
         mInitiatorSliderValue++;
-        mSendMoneySlider.value = (float)mInitiatorSliderValue;
+        mSendMoneySlider.value = mInitiatorSliderValue;
         OnSlider1Change();
     }
 
     public void OnDecreaseSendAmount()
     {
         mInitiatorSliderValue--;
-        mSendMoneySlider.value = (float)mInitiatorSliderValue;
+        mSendMoneySlider.value = mInitiatorSliderValue;
         OnSlider1Change();
     }
 
     public void OnIncreaseRequestAmount()
     {
         mDeciderSliderValue++;
-        mAskMoneySlider.value = (float)mDeciderSliderValue;
+        mAskMoneySlider.value = mDeciderSliderValue;
         OnSlider2Change();
     }
 
     public void OnDecreaseRequestAmount()
     {
         mDeciderSliderValue--;
-        mAskMoneySlider.value = (float)mDeciderSliderValue;
+        mAskMoneySlider.value = mDeciderSliderValue;
         OnSlider2Change();
     }
 
@@ -547,7 +547,7 @@ public class TradeController : MonoBehaviour
 
         mInitiatorSliderValue = mSendInputField.text != string.Empty ? int.Parse(mSendInputField.text) : 0;
         mSendTextLabel.text = mInitiatorSliderValue == 0 ? string.Empty : MonopolyConstants.Currency + mInitiatorSliderValue;
-        mSendMoneySlider.value = (float)mInitiatorSliderValue;
+        mSendMoneySlider.value = mInitiatorSliderValue;
 
         mAddOrRemoveLabel.text = "-" + MonopolyConstants.Currency + mInitiatorSliderValue;
         mAddOrRemoveLabel.color = mRemoveColor;
@@ -579,7 +579,7 @@ public class TradeController : MonoBehaviour
         
         mDeciderSliderValue = mAskInputField.text != string.Empty ? int.Parse(mAskInputField.text) : 0;
         mAskTextLabel.text = mDeciderSliderValue == 0 ? string.Empty : MonopolyConstants.Currency + mDeciderSliderValue;
-        mAskMoneySlider.value = (float)mDeciderSliderValue;
+        mAskMoneySlider.value = mDeciderSliderValue;
 
         mAddOrRemoveLabel.text = "+" + MonopolyConstants.Currency + mDeciderSliderValue;
         mAddOrRemoveLabel.color = mAddColor;
@@ -609,10 +609,10 @@ public class TradeController : MonoBehaviour
         SelectMoneyMode(false);
     }
 
-    private void SelectMoneyMode(bool flag)
+    private void SelectMoneyMode(bool isSending)
     {
-        mSelectSendMoneyObject.SetActive(flag);
-        mSelectAskMoneyObject.SetActive(!flag);
+        mSelectSendMoneyObject.SetActive(isSending);
+        mSelectAskMoneyObject.SetActive(!isSending);
     }
 
     public void LoadTradeMoneyDetails(int money, string text)

@@ -490,15 +490,15 @@ namespace GARTAREN.Eleven.Monopoly
             }
             if (!overrideAnimateFlag)
             {
-                LeanTween.value(this.gameObject, (float)oldmoney, (float)newmoney, 0.5f)
+                LeanTween.value(this.gameObject, oldmoney, newmoney, 0.5f)
                 .setOnUpdate((float val) =>
                 {
-                    mPlayerObject[id].mMoneyLabel.text = val >= 0 ? MonopolyConstants.Currency + (int)val : "-" + MonopolyConstants.Currency + (int)Mathf.Abs((int)val);
+                    mPlayerObject[id].mMoneyLabel.text = val >= 0 ? MonopolyConstants.Currency + (int)val : "-" + MonopolyConstants.Currency + Mathf.Abs((int)val);
                 });
             }
             else
             {
-                mPlayerObject[id].mMoneyLabel.text = newmoney >= 0 ? MonopolyConstants.Currency + newmoney : "-" + MonopolyConstants.Currency + (int)Mathf.Abs(newmoney);
+                mPlayerObject[id].mMoneyLabel.text = newmoney >= 0 ? MonopolyConstants.Currency + newmoney : "-" + MonopolyConstants.Currency + Mathf.Abs(newmoney);
             }
         }
         public void SetPlayerName(int id, string name, Sprite picture)
@@ -806,8 +806,7 @@ namespace GARTAREN.Eleven.Monopoly
             int _count = mGame.mPlayerCount;
             for (int i = 0; i < _count; ++i)
             {
-                Transform transform = mPlayerObject[i].transform;
-                transform.localScale = mVectZero;
+                mPlayerObject[i].transform.localScale = mVectZero;
             }
             StartCoroutine(AnimatePlayerTabs(_count));
         }
@@ -827,7 +826,7 @@ namespace GARTAREN.Eleven.Monopoly
             GoTweenConfig scaleConfig = new GoTweenConfig();
             scaleConfig.setEaseType(GoEaseType.Linear);
             scaleConfig.addTweenProperty(prop);
-            GoTween anim = Go.to(trans, time, scaleConfig);
+            Go.to(trans, time, scaleConfig);
         }
         private void OnBackFromGame()
         {
@@ -926,15 +925,15 @@ namespace GARTAREN.Eleven.Monopoly
                 SetMoneyStats(i, mGame.mPlayers[i].mMoney, mGame.mPlayers[i].mMoney);
             }
         }
-        public void ToggleDice(bool flag)
+        public void ToggleDice(bool isEnabled)
         {
-            if (flag)
+            if (isEnabled)
             {
                 mBoard.ShowTip(Board.Tips.RollDice);
             }
-            mRollButton.enabled = flag;
-            mGame.mDice.ToggleDices(flag);
-            mBoard.mBoardUI.mDiceVFX.SetActive(flag);
+            mRollButton.enabled = isEnabled;
+            mGame.mDice.ToggleDices(isEnabled);
+            mBoard.mBoardUI.mDiceVFX.SetActive(isEnabled);
         }
 
         public void FindOnlineMatch()
@@ -990,8 +989,8 @@ namespace GARTAREN.Eleven.Monopoly
             yield return www;
             if (www.error == null)
             {
-                Texture2D profile = www.texture;
-                Sprite photo = Sprite.Create(profile, new Rect(0.0f, 0.0f, profile.width, profile.height), new Vector2(0.0f, 0.0f));
+                Texture2D texture = www.texture;
+                Sprite photo = Sprite.Create(texture, new Rect(0.0f, 0.0f, texture.width, texture.height), new Vector2(0.0f, 0.0f));
                 destination.sprite = photo;
                 pc.FoundPlayer();
             }
@@ -1018,8 +1017,7 @@ namespace GARTAREN.Eleven.Monopoly
             Transform _transform = _gameObject.transform;
             _transform.SetAsFirstSibling();
             _transform.localPosition = mVectZero;
-            EndGamePlayerProfileHandler endGamePlayerProfileHandler = _gameObject.GetComponent<EndGamePlayerProfileHandler>();
-            return endGamePlayerProfileHandler;
+            return _gameObject.GetComponent<EndGamePlayerProfileHandler>();
         }
         public void OnGameEnded(bool isAWin, bool causeOfDC = false)
         {
@@ -1037,25 +1035,25 @@ namespace GARTAREN.Eleven.Monopoly
                 }
                 while (mGame.mKOOrder.Count != 0)
                 {
-                    int _point = mGame.mKOOrder[0];
+                    int _playerID = mGame.mKOOrder[0];
                     EndGamePlayerProfileHandler p = CreatePlayerLog(mWinEndGameParent);
                     if (mGame.mKOOrder.Count == 1)
                     {
-                        p.SetProperties(_wonGame.m1stPlaceCircleColor, GetStandings(mGame.mKOOrder.Count), _wonGame.m1stPlaceStandingColor, mGame.mPlayers[_point].mPicture, _point == mGame.GetLocalID() && !mGame.IsLocalMultiplayer(), mGame.mPlayers[_point].mColor, GameManager.NormalizeLength(mGame.mPlayers[_point].mName, 7));
+                        p.SetProperties(_wonGame.m1stPlaceCircleColor, GetStandings(mGame.mKOOrder.Count), _wonGame.m1stPlaceStandingColor, mGame.mPlayers[_playerID].mPicture, _playerID == mGame.GetLocalID() && !mGame.IsLocalMultiplayer(), mGame.mPlayers[_playerID].mColor, GameManager.NormalizeLength(mGame.mPlayers[_playerID].mName, 7));
                     }
                     else if (mGame.mKOOrder.Count == 2)
                     {
-                        p.SetProperties(_wonGame.m2ndPlaceCircleColor, GetStandings(mGame.mKOOrder.Count), _wonGame.m2ndPlaceStandingColor, mGame.mPlayers[_point].mPicture, _point == mGame.GetLocalID() && !mGame.IsLocalMultiplayer(), mGame.mPlayers[_point].mColor, GameManager.NormalizeLength(mGame.mPlayers[_point].mName, 7));
+                        p.SetProperties(_wonGame.m2ndPlaceCircleColor, GetStandings(mGame.mKOOrder.Count), _wonGame.m2ndPlaceStandingColor, mGame.mPlayers[_playerID].mPicture, _playerID == mGame.GetLocalID() && !mGame.IsLocalMultiplayer(), mGame.mPlayers[_playerID].mColor, GameManager.NormalizeLength(mGame.mPlayers[_playerID].mName, 7));
                     }
                     else if (mGame.mKOOrder.Count == 3)
                     {
-                        p.SetProperties(_wonGame.m3rdPlaceCircleColor, GetStandings(mGame.mKOOrder.Count), _wonGame.m3rdPlaceStandingColor, mGame.mPlayers[_point].mPicture, _point == mGame.GetLocalID() && !mGame.IsLocalMultiplayer(), mGame.mPlayers[_point].mColor, GameManager.NormalizeLength(mGame.mPlayers[_point].mName, 7));
+                        p.SetProperties(_wonGame.m3rdPlaceCircleColor, GetStandings(mGame.mKOOrder.Count), _wonGame.m3rdPlaceStandingColor, mGame.mPlayers[_playerID].mPicture, _playerID == mGame.GetLocalID() && !mGame.IsLocalMultiplayer(), mGame.mPlayers[_playerID].mColor, GameManager.NormalizeLength(mGame.mPlayers[_playerID].mName, 7));
                     }
                     else
                     {
-                        p.SetProperties(_wonGame.mOtherPlaceCircleColor, GetStandings(mGame.mKOOrder.Count), _wonGame.mOtherPlaceStandingColor, mGame.mPlayers[_point].mPicture, _point == mGame.GetLocalID() && !mGame.IsLocalMultiplayer(), mGame.mPlayers[_point].mColor, GameManager.NormalizeLength(mGame.mPlayers[_point].mName, 7));
+                        p.SetProperties(_wonGame.mOtherPlaceCircleColor, GetStandings(mGame.mKOOrder.Count), _wonGame.mOtherPlaceStandingColor, mGame.mPlayers[_playerID].mPicture, _playerID == mGame.GetLocalID() && !mGame.IsLocalMultiplayer(), mGame.mPlayers[_playerID].mColor, GameManager.NormalizeLength(mGame.mPlayers[_playerID].mName, 7));
                     }
-                    mGame.mKOOrder.Remove(_point);
+                    mGame.mKOOrder.Remove(_playerID);
                 }
             }
             else
@@ -1067,26 +1065,25 @@ namespace GARTAREN.Eleven.Monopoly
                 EndGamePlayerProfileHandler p = CreatePlayerLog(mLoseEndGameParent);
                 int _standing = mGame.mPlayerCount - (mGame.mKOOrder.Count - 1);
                 Debugger.Log("Standing", Debugger.UI);
-                int _pointLose = mGame.mKOOrder[mGame.mKOOrder.Count - 1];
+                int _playerID = mGame.mKOOrder[mGame.mKOOrder.Count - 1];
                 if (_standing == 1)
                 {
-                    p.SetProperties(_lostGame.m1stPlaceCircleColor, GetStandings(_standing), _lostGame.m1stPlaceStandingColor, mGame.mPlayers[_pointLose].mPicture, false, mGame.mPlayers[_pointLose].mColor, GameManager.NormalizeLength(mGame.mPlayers[_pointLose].mName, 7));
+                    p.SetProperties(_lostGame.m1stPlaceCircleColor, GetStandings(_standing), _lostGame.m1stPlaceStandingColor, mGame.mPlayers[_playerID].mPicture, false, mGame.mPlayers[_playerID].mColor, GameManager.NormalizeLength(mGame.mPlayers[_playerID].mName, 7));
                 }
                 else if (_standing == 2)
                 {
-                    p.SetProperties(_lostGame.m2ndPlaceCircleColor, GetStandings(_standing), _lostGame.m2ndPlaceStandingColor, mGame.mPlayers[_pointLose].mPicture, false, mGame.mPlayers[_pointLose].mColor, GameManager.NormalizeLength(mGame.mPlayers[_pointLose].mName, 7));
+                    p.SetProperties(_lostGame.m2ndPlaceCircleColor, GetStandings(_standing), _lostGame.m2ndPlaceStandingColor, mGame.mPlayers[_playerID].mPicture, false, mGame.mPlayers[_playerID].mColor, GameManager.NormalizeLength(mGame.mPlayers[_playerID].mName, 7));
                 }
                 else if (_standing == 3)
                 {
-                    p.SetProperties(_lostGame.m3rdPlaceCircleColor, GetStandings(_standing), _lostGame.m3rdPlaceStandingColor, mGame.mPlayers[_pointLose].mPicture, false, mGame.mPlayers[_pointLose].mColor, GameManager.NormalizeLength(mGame.mPlayers[_pointLose].mName, 7));
+                    p.SetProperties(_lostGame.m3rdPlaceCircleColor, GetStandings(_standing), _lostGame.m3rdPlaceStandingColor, mGame.mPlayers[_playerID].mPicture, false, mGame.mPlayers[_playerID].mColor, GameManager.NormalizeLength(mGame.mPlayers[_playerID].mName, 7));
                 }
                 else
                 {
-                    p.SetProperties(_lostGame.mOtherPlaceCircleColor, GetStandings(_standing), _lostGame.mOtherPlaceStandingColor, mGame.mPlayers[_pointLose].mPicture, false, mGame.mPlayers[_pointLose].mColor, GameManager.NormalizeLength(mGame.mPlayers[_pointLose].mName, 7));
+                    p.SetProperties(_lostGame.mOtherPlaceCircleColor, GetStandings(_standing), _lostGame.mOtherPlaceStandingColor, mGame.mPlayers[_playerID].mPicture, false, mGame.mPlayers[_playerID].mColor, GameManager.NormalizeLength(mGame.mPlayers[_playerID].mName, 7));
                 }
                 Debugger.Log("LoseScreenComplete: causeOfDC - " + causeOfDC, Debugger.UI);
-                GameObject _gameObject = mLostGameScreen.GetComponent<LostGameController>().mDescription.gameObject;
-                _gameObject.SetActive(causeOfDC);
+                mLostGameScreen.GetComponent<LostGameController>().mDescription.gameObject.SetActive(causeOfDC);
             }
         }
         private string GetStandings(int placing)
