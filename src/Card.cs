@@ -30,7 +30,7 @@ public class Card : MonoBehaviour {
 	public bool mIsPlayerOwned;
 	public Property mProperty;
 	public GameObject mPreviewBackdrop;
-	Color colorBlack = new Color (0.61f, 0.31f, 0);
+	Color colorBrown = new Color (0.61f, 0.31f, 0);
 	Color colorWhite = Color.white;
 	Vector3 vectorZero = Vector3.zero;
 	Vector3 vectorOriginal = new Vector3 (0, 47.5f, 0);
@@ -54,7 +54,7 @@ public class Card : MonoBehaviour {
 		tileMortgage[2].text = "Mortgage " + MonopolyConstants.Currency + buyout / 2;
 
 		if (index == 26 || index == 27 || index == 29) {
-			tileName.color = colorBlack;
+			tileName.color = colorBrown;
 		} else {
 			tileName.color = colorWhite;
 		}

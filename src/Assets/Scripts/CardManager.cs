@@ -34,7 +34,7 @@ namespace GARTAREN.Eleven.Monopoly {
         public GameObject mClosePreviewButton;
 
         Vector2 mVectTwo        = new Vector2(2f, 2f);
-        Vector2 mVectOne        = new Vector2(0f, 0f);
+        Vector2 mVectZero       = new Vector2(0f, 0f);
         Vector2 mVectTwoAndHalf = new Vector2(2.5f, 2.5f);
 
         public CardManager() {
