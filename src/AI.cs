@@ -50,7 +50,7 @@ namespace GARTAREN.Eleven.Monopoly
 
         void HandleInJail(DecisionComplete OnDecisionComplete = null)
         {
-            bool countTurn = (r.Next(1, 10) > 4) ? false : false;
+            bool countTurn = (r.Next(1, 10) > 4) ? true : false;
 
             if (mAIPlayer.mHasGetOutOfJailChanceCard || mAIPlayer.mHasGetOutOfJailCommunityChestCard)
             {
@@ -458,7 +458,7 @@ namespace GARTAREN.Eleven.Monopoly
                         currentDeal = Deal.IsBadDeal;
                     else if(numPercent < 20f)
                         currentDeal = Deal.IsOkayDeal;
-                    else if(numPercent < 30f)
+                    else if(numPercent < 40f)
                         currentDeal = Deal.IsGoodDeal;
                     else if (numPercent >= 40f)
                         currentDeal = Deal.IsVeryGoodDeal;

@@ -379,13 +379,13 @@ namespace GARTAREN.Eleven.Monopoly
                     mTiles[i].mHouseVFX.transform.rotation = mAngleZero;
                     mTiles[i].mHotelVFX.transform.rotation = mAngleZero;
 
-                    if (i > 10 && i < 20)
+                    if (i > mNumberOfTilesInEachRow + 1 && i < 2 * (mNumberOfTilesInEachRow + 1))
                     {
                         mTiles[i].mHouseVFX.transform.localPosition = new Vector3(-12f, -12f, 0);
                         mTiles[i].mHotelVFX.transform.localPosition = new Vector3(-12f, -12f, 0);
                     }
 
-                    if (i > 30 && i < 40)
+                    if (i > 3 * (mNumberOfTilesInEachRow + 1))
                     {
                         mTiles[i].mHouseVFX.transform.localPosition = new Vector3(12f, -12f, 0);
                         mTiles[i].mHotelVFX.transform.localPosition = new Vector3(12f, -12f, 0);
@@ -1396,13 +1396,13 @@ namespace GARTAREN.Eleven.Monopoly
 
             for (int i = 0; i < 5; i++)
             {
-                if (i != 5)
+                if (i != 4)
                 {
                     playerOptionsText[i].alpha = alpha;
                 }
                 else
                 {
-                    playerOptionsText[i].alpha = inDebt ? 0.5f : 1f;
+                    playerOptionsText[i].alpha = inDebt ? 0.5f : alpha;
                 }
             }
         }

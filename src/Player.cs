@@ -301,7 +301,7 @@ namespace GARTAREN.Eleven.Monopoly {
             }
 
             Debug.Log("Wealth : " + wealthValue + "; Debt : " + debt);
-            return wealthValue > debt;
+            return wealthValue >= debt;
         }
 
         public void OnBankrupt()
@@ -494,7 +494,8 @@ namespace GARTAREN.Eleven.Monopoly {
                                                             && t.mTile.mGroup == mOwnedCards[i].mTile.mGroup
                                                             && t != mOwnedCards[i]
                                                             && t.mOwner != Game.Owner.Banker
-                                                            && t.mOwner != mOwner));
+                                                            && t.mOwner != mOwner
+                                                            && !cardSubSet.Contains(t)));
                     }
                     else if (mOwnedCards[i].mTile.mTileType == Game.TileTypes.Station)
                     {
@@ -504,7 +505,8 @@ namespace GARTAREN.Eleven.Monopoly {
                                                             && t.mTile.mTileType == Game.TileTypes.Station
                                                             && t != mOwnedCards[i]
                                                             && t.mOwner != Game.Owner.Banker
-                                                            && t.mOwner != mOwner));
+                                                            && t.mOwner != mOwner
+                                                            && !cardSubSet.Contains(t)));
                     }
                     else if (mOwnedCards[i].mTile.mTileType == Game.TileTypes.ElectricCompany
                         || mOwnedCards[i].mTile.mTileType == Game.TileTypes.Waterworks)
@@ -516,7 +518,8 @@ namespace GARTAREN.Eleven.Monopoly {
                                                             || t.mTile.mTileType == Game.TileTypes.Waterworks)
                                                             && t != mOwnedCards[i]
                                                             && t.mOwner != Game.Owner.Banker
-                                                            && t.mOwner != mOwner));
+                                                            && t.mOwner != mOwner
+                                                            && !cardSubSet.Contains(t)));
                     }
                 }
             }

@@ -136,9 +136,36 @@ namespace Tests
             Own(1, 1, 3);
             OfferForTheComputersCard(1, 36);
             Assert.Equal(Rules.Owner.Player2, TileAt(1).mTileOwner);
+            OfferForTheComputersCard(1, 42);
+            Assert.Equal(Rules.Owner.Player1, TileAt(1).mTileOwner);
             Own(1, 6);
             OfferForTheComputersCard(6, 58);
             Assert.Equal(Rules.Owner.Player1, TileAt(6).mTileOwner);
+        }
+
+        [Fact]
+        public void TheComputerAsksOnceForEachCardItNeeds()
+        {
+            StartGame("StartSingleplayer", 2);
+            Own(1, 6, 8);
+            Own(0, 9);
+            Assert.Equal(new[] { TileAt(9).mCard }, P(1).GetCardsNeededFromOtherPlayers());
+        }
+
+        [Fact]
+        public void TheComputerInJailSometimesRollsForADouble()
+        {
+            StartGame("StartSingleplayer", 2);
+            Game.SetActiveID(1);
+            bool rolled = false;
+            for (int i = 0; i < 20 && !rolled; i++)
+            {
+                P(1).mMoney = 1000;
+                P(1).mIsInJail = true;
+                Game.mAI.OnCurrentTurn(P(1));
+                rolled = P(1).mIsInJail;
+            }
+            Assert.True(rolled);
         }
 
         [Fact]

@@ -19,6 +19,8 @@ namespace Tests
             Roll(1, 2);
             Assert.Equal(250 - 450, P(0).mMoney);
             Assert.True(P(0).mIsInDebt);
+            Assert.False(Game.mBoard.mBoardUI.mTradeButton.interactable);
+            Assert.Equal(0.5f, Game.mBoard.mBoardUI.mTradeButton.GetComponentInChildren<TMPro.TextMeshProUGUI>().alpha);
             Run("tap GameManager GameManager.EndTurn", "tap GameManager GameManager.EndTurn");
 
             Assert.True(Game.mBoard.mBoardUI.mBankruptcyOrRepayWindow.activeSelf);
@@ -34,6 +36,16 @@ namespace Tests
             Assert.True(UI.mRollButton.enabled);
             Assert.True(Game.mBoard.mBoardNotifications.mPaidOffDebt.mObject.activeSelf || Game.mBoard.mNotificationQueue.Any(n => n.type == BoardNotifications.NotificationType.PaidOffDebt));
             NoErrors();
+        }
+
+        [Fact]
+        public void ADebtThatTheMortgagesCoverExactlyCanBeRepaid()
+        {
+            StartLocalGame(2);
+            Own(0, 39);
+            Game.DeductMoney(0, P(0).mMoney + TileAt(39).mCard.mProperty.mMortgageValue);
+            Run("tap GameManager GameManager.EndTurn", "tap GameManager GameManager.EndTurn");
+            Assert.True(Game.mCardManager.mOptions.mRepayDebt.GetComponent<Button>().interactable);
         }
 
         [Fact]
