@@ -87,17 +87,15 @@ public class AuctionHouse : MonoBehaviour
 
     int GetHighestAmount()
     {
-        int maxID = 0;
         int maxAmount = 0;
         for (int i = 0; i < mPlayerCount; i++)
         {
             if (maxAmount < mAuctionPlayers[i].bidMoney && !mAuctionPlayers[i].folded)
             {
-                maxID = i;
                 maxAmount = mAuctionPlayers[i].bidMoney;
             }
         }
-        return mAuctionPlayers[maxID].bidMoney;
+        return maxAmount;
     }
 
     int GetHighestID()

@@ -38,6 +38,7 @@ public class PlayerProfileHandler : MonoBehaviour
 	public void OnEarningMoney()
 	{
 		mEarnedMoney.gameObject.SetActive( true );
+		mEarnedMoney.OnStopPlayingEvent -= EarntAnimComplete;
 		mEarnedMoney.OnStopPlayingEvent += EarntAnimComplete;
 		mEarnedMoney.Play( true );
 	}
@@ -50,6 +51,7 @@ public class PlayerProfileHandler : MonoBehaviour
 	public void OnSpendingMoney()
 	{
 		mSpentMoney.gameObject.SetActive( true );
+		mSpentMoney.OnStopPlayingEvent -= SpendAnimComplete;
 		mSpentMoney.OnStopPlayingEvent += SpendAnimComplete;
 		mSpentMoney.Play( true );
 	}

@@ -180,6 +180,8 @@ public class ProfileHandler : MonoBehaviour
 			Debug.Log( "Failed loading image" );
 		}
 
+		www.Dispose();
+
 		if( onPhotoDownloaded != null )
 		{
 			onPhotoDownloaded.Invoke();
@@ -191,7 +193,9 @@ public class ProfileHandler : MonoBehaviour
         AudioManager.instance.PlayButtonTap();
 		System.Random rand = new System.Random();
 		mIsFacebookLogin = false;
-		OnSelectProfilePicture( rand.Next( 0, mProfileControllers.Length ) );
+		int id;
+		do { id = rand.Next( 0, mProfileControllers.Length ); } while( !mProfileControllers[id].gameObject.activeSelf );
+		OnSelectProfilePicture( id );
         mFacebookManager.OnLogout();
         mLogoutButton.SetActive( false );
 		mLoginButton.SetActive( true );

@@ -14,6 +14,10 @@ public class VersionHandler : MonoBehaviour
 
 	private void DisplayVersion()
 	{
+#if UNITY_IOS
+		mVersionLabel.text = "Version " + iOSString;
+#else
 		mVersionLabel.text = "Version " + AndroidString;
+#endif
 	}
 }

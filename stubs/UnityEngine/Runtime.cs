@@ -149,12 +149,13 @@ namespace UnityEngine
     }
 
     /// <summary>There is no network here: every request ends at once with an error.</summary>
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         public WWW(string url) { }
         public string error { get { return "Cannot resolve destination host"; } }
         public Texture2D texture { get { return null; } }
         public override bool keepWaiting { get { return false; } }
+        public void Dispose() { }
     }
 
     public class Texture2D : Object

@@ -292,8 +292,8 @@ namespace GARTAREN.Eleven.Monopoly {
             Transform       oldParent = mGame.mBoard.mBoardUI.mPreviewParent;
             Transform       newParent = mGame.mBoard.mBoardUI.mHiddenParent;
 
-            foreach(Transform t in oldParent) {
-                t.SetParent(newParent);
+            while(oldParent.childCount > 0) {
+                oldParent.GetChild(0).SetParent(newParent);
             }
 
             mClosePreviewButton.SetActive(false);

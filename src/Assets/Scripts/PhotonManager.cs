@@ -195,9 +195,9 @@ public class PhotonManager : Photon.MonoBehaviour
     {
         if (IsInRoom())
         {
-            try
+            foreach (PhotonPlayer p in PhotonNetwork.playerList)
             {
-                foreach (PhotonPlayer p in PhotonNetwork.playerList)
+                try
                 {
                     int playerID = (int)GetCustomProperties("PlayerID", p);
                     mPhotonPlayers[playerID].name = (string)GetCustomProperties("Name", p);
@@ -205,10 +205,10 @@ public class PhotonManager : Photon.MonoBehaviour
                     string photoID = (string)GetCustomProperties("PictureID", p);
                     GetPhoto(playerID, mode, photoID);
                 }
-            }
-            catch (Exception e)
-            {
-                Debug.Log("Exception caught: " + e);
+                catch (Exception e)
+                {
+                    Debug.Log("Exception caught: " + e);
+                }
             }
         }
     }
@@ -248,6 +248,7 @@ public class PhotonManager : Photon.MonoBehaviour
             Debugger.Log("www : " + www.error, Debugger.UI);
             Debugger.Log("Failed loading image", Debugger.UI);
         }
+        www.Dispose();
     }
 
     void OnPhotonPlayerConnected(PhotonPlayer newPlayer)
