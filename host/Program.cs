@@ -84,7 +84,7 @@ namespace Host
                         return "unknown command: " + words[0];
                 }
             }
-            catch (Exception e) when (e is ArgumentException || e is IndexOutOfRangeException || e is ArgumentOutOfRangeException || e is FormatException || e is InvalidOperationException)
+            catch (Exception e) when (e is ArgumentException || e is IndexOutOfRangeException || e is ArgumentOutOfRangeException || e is FormatException || e is InvalidOperationException || e is OverflowException || e is InvalidCastException)
             {
                 return "error: " + e.Message;
             }

@@ -17,5 +17,13 @@ namespace Tests
             Assert.False(Find<PlatformManager>("PlatformManager").mBackButtons[0].activeSelf);
             NoErrors();
         }
+
+        [Fact]
+        public void ACommandWithAValueTheMemberCannotTakeIsReported()
+        {
+            Start();
+            Assert.StartsWith("error", Host.Program.Execute("set GameManager GameManager.mPlayerCount 99999999999"));
+            Assert.StartsWith("error", Host.Program.Execute("set GameManager GameManager.mKOOrder 1"));
+        }
     }
 }
