@@ -38,26 +38,26 @@ public class PlayerProfileHandler : MonoBehaviour
 	public void OnEarningMoney()
 	{
 		mEarnedMoney.gameObject.SetActive( true );
-		mEarnedMoney.OnStopPlayingEvent -= EarntAnimComplete;
 		mEarnedMoney.OnStopPlayingEvent += EarntAnimComplete;
 		mEarnedMoney.Play( true );
 	}
 
 	private void EarntAnimComplete( SwfClipController clips )
 	{
+		mEarnedMoney.OnStopPlayingEvent -= EarntAnimComplete;
 		mEarnedMoney.gameObject.SetActive( false );
 	}
 
 	public void OnSpendingMoney()
 	{
 		mSpentMoney.gameObject.SetActive( true );
-		mSpentMoney.OnStopPlayingEvent -= SpendAnimComplete;
 		mSpentMoney.OnStopPlayingEvent += SpendAnimComplete;
 		mSpentMoney.Play( true );
 	}
 
 	private void SpendAnimComplete( SwfClipController clip )
 	{
+		mSpentMoney.OnStopPlayingEvent -= SpendAnimComplete;
 		mSpentMoney.gameObject.SetActive( false );
 	}
 
