@@ -100,6 +100,12 @@ namespace Tests
             Assert.False(PhotonNetwork.inRoom);
             Wait(20f);
             Assert.False(UI.mGameScreen.activeSelf);
+
+            Run("set playerSlider Slider.value 4",
+                "tap mVersusPlayerScreen SelectPlayerController.UpdateSlider",
+                "tap mVersusPlayerScreen SelectPlayerController.OnPlay");
+            Wait(24f);
+            Assert.True(UI.mGameScreen.activeSelf);
             NoErrors();
         }
 

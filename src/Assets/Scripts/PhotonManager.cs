@@ -37,6 +37,7 @@ public class PhotonManager : Photon.MonoBehaviour
 
     public void Connect()
     {
+        mPhotonPlayers = null;
         PhotonNetwork.ConnectUsingSettings(GameVersion);
     }
 
