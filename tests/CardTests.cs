@@ -6,18 +6,6 @@ namespace Tests
 {
     public class CardTests : GameTest
     {
-        static void OnTop(List<Card> deck, int id)
-        {
-            if (!deck.Exists(c => c.mCardID == id))
-            {
-                Game.mCardManager.RefillChanceCards();
-                Game.mCardManager.RefillCommunityCards();
-            }
-            Card card = deck.Find(c => c.mCardID == id);
-            deck.Remove(card);
-            deck.Insert(0, card);
-        }
-
         void Draw(bool chance, int id)
         {
             if (chance)

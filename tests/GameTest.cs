@@ -105,6 +105,19 @@ namespace Tests
             }
         }
 
+        /// <summary>Puts that card on top of the deck, refilling the decks first where it was drawn.</summary>
+        protected static void OnTop(List<Card> deck, int id)
+        {
+            if (!deck.Exists(c => c.mCardID == id))
+            {
+                Game.mCardManager.RefillChanceCards();
+                Game.mCardManager.RefillCommunityCards();
+            }
+            Card card = deck.Find(c => c.mCardID == id);
+            deck.Remove(card);
+            deck.Insert(0, card);
+        }
+
         /// <summary>Moves the active player's piece to a tile without passing GO, as a jump on the board.</summary>
         protected static void PlacePiece(int tile)
         {

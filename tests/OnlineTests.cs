@@ -90,6 +90,30 @@ namespace Tests
         }
 
         [Fact]
+        public void ATimeOutOnThePayOrTakeAChanceWindowLeavesTheNextSaleOffered()
+        {
+            FindOnlineMatch(2);
+            Wait(24f);
+            OnTop(Game.mCardManager.mCommunityChestCards, 2);
+            PlacePiece(14);
+            Game.mIsLocalPlayerMove = true;
+            Game.mPhoton.OnRollDice_RPC(1, 2, false);
+            Wait(5f);
+            Assert.True(Game.mBoard.mBoardUI.mPayOrTakeChanceWindow.activeSelf);
+            for (int i = 0; i < 90 && Game.GetActiveID() == 0; i++) Wait(1f);
+            for (int i = 0; i < 90 && Game.GetActiveID() != 0; i++)
+            {
+                if (Game.mBoard.mBoardUI.mAuctionHouseWindow.activeSelf && Game.mAuctionHouse.mCurrentBidSessionID == 0) Run("tap GameManager GameManager.Fold");
+                Wait(1f);
+            }
+            PlacePiece(34);
+            Game.mIsLocalPlayerMove = true;
+            Game.mPhoton.OnRollDice_RPC(1, 2, false);
+            Wait(5f);
+            Assert.True(Game.mCardManager.mOptions.mBuySiteButton.activeSelf);
+        }
+
+        [Fact]
         public void LeavingTheQueueGoesBackToThePlayersScreen()
         {
             FindOnlineMatch(3);

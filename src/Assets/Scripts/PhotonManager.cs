@@ -1226,6 +1226,7 @@ public class PhotonManager : Photon.MonoBehaviour
         if (mGame.mBoard.mBoardUI.mPayOrTakeChanceWindow.activeInHierarchy)
         {
             Debug.Log("PayOrTakeAChanceWindowOpen");
+            GameManager.mTimedOut = false;
             mGame.EndTurn(true);
             if (OnPhotonCallComplete != null)
             {
