@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using GARTAREN.Eleven.Monopoly;
 using Xunit;
 
